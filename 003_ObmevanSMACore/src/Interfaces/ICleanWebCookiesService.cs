@@ -1,0 +1,7 @@
+namespace Obmevan.SMA.Core.Interfaces
+{
+    public interface ICleanWebCookiesService
+    {
+        void Clear();
+    }
+}

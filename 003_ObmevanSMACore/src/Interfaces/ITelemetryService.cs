@@ -1,0 +1,7 @@
+namespace Obmevan.SMA.Core.Interfaces
+{
+    public interface ITelemetryService
+    {
+        void SendToHockeyEventName(string eventName);
+    }
+}

@@ -1,0 +1,13 @@
+namespace Obmevan.SMA.Entities.Source.Inventory
+{
+    /// <summary>
+    /// Receive at zero is the default for an unset action.
+    /// </summary>
+    public enum InventoryAction
+    {
+        Receive = 0,
+        Edit = 1,
+        RelocateEdit = 2,
+        Delete = 3
+    }
+}

@@ -1,0 +1,13 @@
+using Newtonsoft.Json;
+
+namespace Obmevan.SMA.Services.Responses
+{
+    /// <summary>
+    /// Holds the server's "message" JSON field.
+    /// </summary>
+    public class MessageResponse
+    {
+        [JsonProperty("message")]
+        public string Message { get; set; }
+    }
+}

@@ -1,0 +1,14 @@
+namespace RFID.IO.Zebra
+{
+    /// <summary>
+    /// Battery state reported by the reader. Cause is free text.
+    /// </summary>
+    public class BatteryInfo
+    {
+        public string Cause { get; set; }
+
+        public bool Charging { get; set; }
+
+        public int Level { get; set; }
+    }
+}
