@@ -1,4 +1,4 @@
-namespace RFID.IO.Zebra
+namespace RFID.IO.Zebra.Model
 {
     /// <summary>
     /// Battery state reported by the reader. Cause is free text.

@@ -2,8 +2,8 @@ using System;
 using System.Collections.Generic;
 using System.ComponentModel;
 using System.Threading.Tasks;
-using RFID.IO.Zebra.Utils;
-using ZebraDevice = RFID.IO.Zebra.Utils.ZebraDevice;
+using RFID.IO.Zebra;
+using ZebraDevice = RFID.IO.Zebra.ZebraDevice;
 
 namespace RFID.IO.Zebra
 {
@@ -76,6 +76,11 @@ namespace RFID.IO.Zebra
         Unknown,
         Tsl,
         Zebra,
+        // The names the SMA business layer and the Zebra Android reader give the same kits.
+        None = Unknown,
+        Emdk = Tsl,
+        Rfd40 = Zebra,
+        ZebraRFID = Zebra,
 	}
 	
 	/// <summary>
@@ -85,10 +90,10 @@ namespace RFID.IO.Zebra
 	public enum MemoryDatabank
 	{
 		[Description("Electronic Product Code")]
-		ElectronicProductCode,
+		Epc,
 
 		[Description("Transponder Identifier")]
-		TransponderIdentifier,
+		Tid,
 
 		[Description("User")]
 		User,

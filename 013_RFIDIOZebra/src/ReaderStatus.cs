@@ -1,3 +1,5 @@
+using RFID.IO.Zebra.Model;
+
 namespace RFID.IO.Zebra
 {
     /// <summary>

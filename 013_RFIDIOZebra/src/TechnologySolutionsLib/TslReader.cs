@@ -3,13 +3,13 @@ using System.Collections.Generic;
 using System.Linq;
 using System.Threading.Tasks;
 using RFID.IO.Zebra.Extensions;
-using RFID.IO.Zebra.Utils;
+using RFID.IO.Zebra;
 using TechnologySolutions.Rfid.AsciiProtocol;
 using TechnologySolutions.Rfid.AsciiProtocol.Commands;
 using TechnologySolutions.Rfid.AsciiProtocol.Extensions;
 using TechnologySolutions.Rfid.AsciiProtocol.Transports;
 using TechnologySolutions.Rfid.AsciiProtocol.Transports.Connections;
-using TagContent = RFID.IO.Zebra.Utils.TagContent;
+using TagContent = RFID.IO.Zebra.TagContent;
 
 namespace RFID.IO.Zebra.TechnologySolutionsLib
 {
