@@ -1,7 +1,7 @@
 using Obmevan.SmartSuite.SL.DTO;
 using Obmevan.SmartSuite.Core.Entities;
 using Refit;
-using RefitInternalGenerated;
+using RefitInternalGenerated.Obmevan_SmartSuite_SL;
 using System;
 using System.Collections.Generic;
 using System.IO;
@@ -29,7 +29,7 @@ namespace Obmevan.SmartSuite.SL
             // Builds one request function per interface method, keyed by method name; each method
             // below looks up its own name, so a rename or overload must keep the keys unique and
             // matching.
-            this.methodImpls = requestBuilder.InterfaceHttpMethods.ToDictionary(k => k, v => requestBuilder.BuildRestResultFuncForMethod(v));
+            this.methodImpls = typeof(IServiceRefitClient).GetMethods().Where(m => !m.IsSpecialName).ToDictionary(m => m.Name, m => requestBuilder.BuildRestResultFuncForMethod(m.Name, m.GetParameters().Select(p => p.ParameterType).ToArray()));
             // Every call goes through this client.
             Client = client;
         }
@@ -156,10 +156,10 @@ namespace Obmevan.SmartSuite.SL
             return (Task<Core.Entities.Documents.SearchVendorDocumentResponse>) methodImpls["SearchVendorDocuments"](Client, arguments);
         }
 
-        public virtual Task<Entities.Mobile.SmartSuite.Documents.GetDocumentsResponce> GetAllDocumentsPerRequest(Core.Entities.Documents.GetDocumentsRequest request)
+        public virtual Task<Obmevan.Entities.Mobile.SmartSuite.Documents.GetDocumentsResponce> GetAllDocumentsPerRequest(Core.Entities.Documents.GetDocumentsRequest request)
         {
             var arguments = new object[] { request };
-            return (Task<Entities.Mobile.SmartSuite.Documents.GetDocumentsResponce>) methodImpls["GetAllDocumentsPerRequest"](Client, arguments);
+            return (Task<Obmevan.Entities.Mobile.SmartSuite.Documents.GetDocumentsResponce>) methodImpls["GetAllDocumentsPerRequest"](Client, arguments);
         }
 
         public virtual Task<bool> SetGeoTagToFolder(SetGeoTagRequest request)

@@ -6,7 +6,6 @@ using System.Threading.Tasks;
 using Obmevan.SmartSuite.Core.Entities.Documents;
 using Obmevan.SmartSuite.Core.Entities.Folders;
 using Obmevan.SmartSuite.Core.Entities.RiskAssessment;
-using Obmevan.SmartSuite.Core.Entities.RiskAssessment.Forms;
 using Obmevan.SmartSuite.Core.Entities.RiskAssessment.Report;
 using Obmevan.SmartSuite.Core.Entities.Synchronization;
 using Obmevan.SmartSuite.Core.Entities.Tasks;

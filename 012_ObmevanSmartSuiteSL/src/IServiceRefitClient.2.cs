@@ -1,7 +1,6 @@
 using Obmevan.SmartSuite.Core.Entities;
 using Obmevan.SmartSuite.Core.Entities.Documents;
 using Obmevan.SmartSuite.Core.Entities.Folders;
-using Obmevan.SmartSuite.Core.Entities.IRAuthentication;
 using Obmevan.SmartSuite.Core.Entities.RiskAssessment;
 using Obmevan.SmartSuite.Core.Entities.RiskAssessment.Report;
 using Obmevan.SmartSuite.Core.Entities.Synchronization;
@@ -11,6 +10,7 @@ using Obmevan.SmartSuite.SL.Responses;
 using Refit;
 using System.Collections.Generic;
 using System.IO;
+using System.Net.Http;
 using System.Threading.Tasks;
 using System.Xml.Serialization;
 using Obmevan.Entities.Mobile.SmartSuite.Documents;
@@ -23,6 +23,11 @@ namespace Obmevan.SmartSuite.SL
     /// </summary>
     public interface IServiceRefitClient
     {
+        /// <summary>
+        /// The HttpClient used by every call of this contract.
+        /// </summary>
+        HttpClient Client { get; }
+
         [Post("/AuthenticateService.svc/json/Authenticate")]
         Task<AuthenticateResponseDTO> Authenticate([Body] Credentials credentials);
 

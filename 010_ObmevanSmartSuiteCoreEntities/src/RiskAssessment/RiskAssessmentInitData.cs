@@ -122,7 +122,7 @@ namespace Obmevan.SmartSuite.Core.Entities.RiskAssessment
                         Id = controls[index].Id,
                         Name = controls[index].Name,
                         Level = controls[index].Level,
-                        Type = controls[index].Type == 0 ? ControlType.Administrative : ControlType.Engineering
+                        Type = controls[index].Type == 0 ? ControlType.Predefined : ControlType.UserDefined
                     };
                 }
                 managerData.SavedControls = savedControls;
