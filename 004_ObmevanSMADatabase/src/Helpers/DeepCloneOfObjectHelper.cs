@@ -10,7 +10,7 @@ namespace Obmevan.SMA.Database.Helpers
     /// </summary>
     public static class DeepCloneOfObjectHelper
     {
-        // Uses binary serialization to return a deep copy of the source object,
+        // Uses data contract serialization to return a deep copy of the source object,
         // which has no dependencies on the original object.
 
         public static T Clone<T>(T source)
@@ -29,19 +29,19 @@ namespace Obmevan.SMA.Database.Helpers
                 return default(T);
             }
 
-            // BinaryFormatter writes private fields too, so the copy keeps the full internal state
-            // of every object reachable from source.
-            IFormatter formatter = new System.Runtime.Serialization.Formatters.Binary.BinaryFormatter();
+            // For a [Serializable] type the serializer writes private fields too, so the copy keeps
+            // the full internal state of every object reachable from source.
+            var formatter = new DataContractSerializer(source.GetType());
 
             using (Stream stream = new MemoryStream())
             {
-                formatter.Serialize(stream, source);
+                formatter.WriteObject(stream, source);
                 
                 // Set the position to the beginning of the stream.
                 stream.Seek(0, SeekOrigin.Begin);
                 // deserialize the stream (which is the object we created) and return it as a copy/clone of the original item. 
 
-                return (T)formatter.Deserialize(stream);
+                return (T)formatter.ReadObject(stream);
             }
         }
     }

@@ -10,6 +10,9 @@ namespace Obmevan.SMA.Entities.Source.Enums
 		[Description("Online")]
 		Online = 0,
 		[Description("Offline")]
-		Offline = 1
+		Offline = 1,
+		OfflineNormal = Offline,
+		Local = Offline,
+		SmaMode = Online
 	}
 }

@@ -13,6 +13,8 @@ namespace Obmevan.SMA.Entities.Source.Enums
 		[EnumMember]
 		Own = 1,
 		[EnumMember]
-		OwnAndObmevan = 2
+		OwnAndObmevan = 2,
+		[EnumMember]
+		MappingNetwork = 3
 	}
 }

@@ -8,6 +8,9 @@ namespace Obmevan.SMA.Entities.Source.Inventory
         Receive = 0,
         Edit = 1,
         RelocateEdit = 2,
-        Delete = 3
+        Delete = 3,
+        New = Receive,
+        Move = RelocateEdit,
+        AttributesUpdate = Edit
     }
 }

@@ -6,6 +6,7 @@ namespace Obmevan.SMA.Entities.Source.Settings
 	public enum BarcodeInputType
 	{
 		ScannerManual,
-		Camera
+		Camera,
+		UserInput
 	}
 }

@@ -14,5 +14,8 @@ namespace Obmevan.SMA.Services.Enums
         /// </summary>
         TimeoutError = 3,
         UnexpectedError = 4,
+        Ok = OK,
+        Success = OK,
+        NoData = 5,
     }
 }

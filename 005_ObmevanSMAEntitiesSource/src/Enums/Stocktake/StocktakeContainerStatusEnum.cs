@@ -31,6 +31,11 @@ namespace Obmevan.SMA.Entities.Source.Enums.Stocktake
 		/// <summary>
 		/// None is six, not zero, so a default-initialized status reads as Pending, not None.
 		/// </summary>
-		None = 6
+		None = 6,
+		All = 7,
+		Expected = 8,
+		Unexpected = 9,
+		Missing = 10,
+		Lost = 11
 	}
 }

@@ -1,0 +1,2 @@
+// Namespaces that files here import but that hold no types.
+namespace Obmevan.SMA.Entities.Source.Barcodes { }

@@ -1,0 +1,3 @@
+// Namespaces that files here import but that hold no types.
+namespace Obmevan.SMA.Entities.Source.Items { }
+namespace Obmevan.SMA.Entities.Source.Items.UgdModels { }

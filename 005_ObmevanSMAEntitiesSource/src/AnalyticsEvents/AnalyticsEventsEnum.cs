@@ -1,0 +1,15 @@
+namespace Obmevan.SMA.Entities.AnalyticsEvents
+{
+    public enum AnalyticsEventsEnum
+    {
+        SearchAndBrowseSearchByMaterialName,
+        SearchAndBrowseSearchByCatalogName,
+        SearchAndBrowseSearchByCatalogNumber,
+        SearchAndBrowseSearchByPartNumber,
+        SearchAndBrowseSearchByVendor,
+        SearchAndBrowseSearchByCASNO,
+        SearchAndBrowseSearchByIngredients,
+        SearchAndBrowseSearchByBarcode,
+        TimeOfContainersSynchronization
+    }
+}

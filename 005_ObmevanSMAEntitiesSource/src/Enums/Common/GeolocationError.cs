@@ -1,0 +1,10 @@
+namespace Obmevan.SMA.Entities.Source.Enums.Common
+{
+    public enum GeolocationError
+    {
+        CannotDetermineLocation,
+        FeatureNotSupported,
+        PermissionError,
+        UnknownError
+    }
+}
