@@ -33,6 +33,12 @@ namespace Obmevan.SmartSuite.SL.Enums
         InternalServerError,
 
 	    [Description("The server is currently unavailable")]
-	    ServiceUnavailable
+	    ServiceUnavailable,
+
+        /// <summary>
+        /// Other names of OK that the managers read.
+        /// </summary>
+        Ok = OK,
+        Success = OK
 	}
 }

@@ -1,0 +1,3 @@
+// Namespaces that files here import but that hold no types.
+namespace Obmevan.RiskAssessmentLogic.Tasks { }
+namespace Obmevan.SmartSuite.Core.Entities.Settings { }
