@@ -3,7 +3,11 @@ using System.Linq;
 using Obmevan.SMA.Core.Interfaces;
 using Obmevan.SMA.Database;
 using Obmevan.SMA.Database.Schema;
+using Obmevan.SMA.Database.Schema.Quarantine;
+using Obmevan.SMA.Database.Schema.Temp;
+using Obmevan.SMA.Entities.Source.Enums;
 using Obmevan.SMA.Entities.Source.Sisot;
+using Newtonsoft.Json;
 using Container = Obmevan.SMA.Database.Schema.Container;
 
 namespace Obmevan.SMA.BL
@@ -14,6 +18,7 @@ namespace Obmevan.SMA.BL
     public class EntitiesConverterHelper : IEntitiesConverterHelper
     {
         private readonly DataRepository _repository = new DataRepository();
+        private readonly LocalStorage _localStorage = new LocalStorage();
 
         #region Main Product
 
@@ -100,7 +105,63 @@ namespace Obmevan.SMA.BL
             return products;
         }
 
+        /// <summary>
+        /// The conversion LocalStorage makes: the product with the one container passed in.
+        /// </summary>
+        public ProductModel ConvertProductAndContainerToProductModel(Product product, Container container)
+        {
+            return _localStorage.ConvertProductAndContainerToProductModel(product, container);
+        }
+
+        /// <summary>
+        /// A draft maps as a stored product and container would; its barcode is the user's own, as
+        /// LocalStorage's draft-to-quarantine conversion sets it.
+        /// </summary>
+        public ProductModel ConvertTempProductAndTempContainerToProductModel(TempProduct tempProduct, TempContainer tempContainer)
+        {
+            if (tempProduct == null)
+            {
+                return new ProductModel();
+            }
+            var container = JsonConvert.DeserializeObject<Container>(JsonConvert.SerializeObject(tempContainer));
+            container.GenerationRule = BarcodeGenerationRule.UserAlias.ToString();
+            var model = ConvertProductAndContainerToProductModel(JsonConvert.DeserializeObject<Product>(JsonConvert.SerializeObject(tempProduct)), container);
+            model.LinkedDocumentId = tempProduct.LinkedDocumentId.GetValueOrDefault();
+            model.LinkedDocumentName = tempProduct.LinkedDocumentName;
+            return model;
+        }
+
         #endregion Main Product
+
+        #region Quarantine Product
+
+        /// <summary>
+        /// LocalStorage's quarantine conversion for each model; all containers go into one flat list.
+        /// </summary>
+        public List<QuarantineProduct> ConvertQuarantineProductModelToQuarantineProductAndQuarantineContainers(IEnumerable<QuarantineProductModel> productModel, out List<QuarantineContainer> containers)
+        {
+            var products = new List<QuarantineProduct>();
+            containers = new List<QuarantineContainer>();
+            if (productModel == null)
+            {
+                return products;
+            }
+
+            foreach (var model in productModel)
+            {
+                products.Add(_localStorage.ConvertQuarantineProductModelToQuarantineProductAndQuarantineContainers(model, out var modelContainers));
+                containers.AddRange(modelContainers);
+            }
+
+            return products;
+        }
+
+        public QuarantineProductModel ConvertQuarantineProductAndQuarantineContainersToQuarantineProductModel(QuarantineProduct quarantineProduct, QuarantineContainer quarantineContainer)
+        {
+            return _localStorage.ConvertProductAndContainerToQuarantineProductModel(quarantineProduct, quarantineContainer);
+        }
+
+        #endregion Quarantine Product
 
         #region Support
 

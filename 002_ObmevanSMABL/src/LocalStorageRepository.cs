@@ -177,7 +177,7 @@ namespace Obmevan.SMA.BL
 
             // Reached when no vendor barcode matched, or straight away in unique mode. The scanned
             // value is then treated as a container's own barcode.
-            var containerSearch = _repository.GetContainerByBarcode(barcode);
+            BaseContainer containerSearch = _repository.GetContainerByBarcode(barcode);
             if (containerSearch != null)
             {
                 product = _repository.GetProductByProductId(containerSearch.ProductId);

@@ -193,7 +193,6 @@ namespace Obmevan.SMA.BL.Managers
             {
                 actualInventoryItemInfo.IsContainerNonRegistered = searchResult.Product.NonRegisteredContainer;
 
-                if (!ApplicationSettings.UseUniqueBarcodes)
                 {
                     var inventoryItem = inventoryItems?.FirstOrDefault(x => x.Barcode == barcode || x.VendorBarcode == barcode);
                     if (inventoryItem != null)
@@ -243,12 +242,12 @@ namespace Obmevan.SMA.BL.Managers
                         }
                         else
                         {
-                            _localStorage.SaveInventoryItemByContainerAndProduct(new Tuple<BaseProduct, BaseContainer>(searchResult.Product, searchResult.Container), actualInventoryItemInfo);
+                            _localStorage.SaveInventoryItemByContainerAndProduct(new Tuple<BaseProduct, BaseContainer>(searchResult.Product, searchResult.Container), actualInventoryItemInfo, false);
                         }
                     }
                     else
                     {
-                        _localStorage.SaveInventoryItemByContainerAndProduct(new Tuple<BaseProduct, BaseContainer>(searchResult.Product, searchResult.Container), actualInventoryItemInfo);
+                        _localStorage.SaveInventoryItemByContainerAndProduct(new Tuple<BaseProduct, BaseContainer>(searchResult.Product, searchResult.Container), actualInventoryItemInfo, false);
                     }
                 }
             }

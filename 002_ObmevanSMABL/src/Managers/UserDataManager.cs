@@ -74,7 +74,7 @@ namespace Obmevan.SMA.BL.Managers
             return barcodeResponse.Result;
         }
 
-        public async Task<(bool success, int containersCount)> LoadAllData(bool isNeedSendEvent = true)
+        public async Task<(bool, int)> LoadAllData(bool isNeedSendEvent = true)
         {
             // The value of Connectivity.NetworkAccess is discarded. Only the property read itself
             // takes place.
@@ -307,7 +307,7 @@ namespace Obmevan.SMA.BL.Managers
             return true;
         }
 
-        public async Task<(bool success, int containersCount)> LoadAllDataFake()
+        public async Task<(bool, int)> LoadAllDataFake()
         {
             // This saves a fixed minimal data set without calling the service. It goes through the
             // same schema-retry save path as a real sync and always reports 0 containers.

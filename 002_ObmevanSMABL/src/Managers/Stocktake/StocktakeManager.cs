@@ -232,8 +232,8 @@ namespace Obmevan.SMA.BL.Managers.Stocktake
                 if (container == null)
                 {
                     // With no unmarked match left, a vendor barcode whose folder containers are
-                    // all Expected still counts as handled. A barcode with no match at all also
-                    // gives true, since 0 equals 0.
+                    // all Expected still counts as handled. A barcode with no match at all goes on
+                    // to the local lookup.
                     return CheckIsAllContainersWithVBarcodeScanned(barcode);
                 }
             }
@@ -255,15 +255,15 @@ namespace Obmevan.SMA.BL.Managers.Stocktake
         }
 
         /// <summary>
-        /// True when every container in the stocktake folder with this vendor barcode is already
-        /// Expected, including when there are none.
+        /// True when the stocktake folder has containers with this vendor barcode and every one is
+        /// already Expected.
         /// </summary>
         private bool CheckIsAllContainersWithVBarcodeScanned(string vendorBarcode)
         {
             var containersCountWithThisVBarcode = StocktakeBook.StocktakeContainers.Where(x => x.VendorBarcode == vendorBarcode && x.FolderId == StocktakeBook?.StocktakeRequest?.FolderId).ToArray();
             var containersWithThisVBarcode = StocktakeBook.StocktakeContainers.Where(x => x.VendorBarcode == vendorBarcode && x.FolderId == StocktakeBook?.StocktakeRequest?.FolderId && x.Status == StocktakeContainerStatusEnum.Expected).ToArray();
 
-            return containersCountWithThisVBarcode.Length == containersWithThisVBarcode.Length;
+            return containersCountWithThisVBarcode.Length > 0 && containersCountWithThisVBarcode.Length == containersWithThisVBarcode.Length;
         }
     }
 }
