@@ -7,6 +7,7 @@ namespace Obmevan.SmartSuite.Core.Entities
     /// </summary>
     public class Folder
     {
+        [SQLite.PrimaryKey]
         public long FolderId { get; set; }
 
         public long? ParentFolderId { get; set; }

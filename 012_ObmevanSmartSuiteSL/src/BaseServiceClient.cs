@@ -98,6 +98,7 @@ namespace Obmevan.SmartSuite.SL
             {
                 response.Status = result.Result.ErrorCode == 0 ? AuthenticationResponseStatus.Success : (AuthenticationResponseStatus)result.Result.ErrorCode;
                 response.Result = result.Result.Result;
+                response.Token = ((HttpClientHandler)Handler).CookieContainer.GetCookies(new Uri(BaseAddress))["Token"]?.Value;
                 response.ErrorMessage = response.IsSuccess ? null : result.Result.ErrorMessage ?? response.Status.GetDescription();
             }
             return response;

@@ -9,11 +9,13 @@ using AutoMapper.Configuration;
 using IR.XF.Standard.Framework.Interfaces.Logger;
 using IR.XF.Standard.Framework.Services.Logger;
 using Obmevan.SmartSuite.Core.Entities.RiskAssessment;
+using Obmevan.SmartSuite.Core.Entities.RiskAssessment.Report;
 using Obmevan.SmartSuite.Core.Entities.Tasks;
 using Obmevan.SmartSuite.Core.Services;
 using Obmevan.SmartSuite.Database.Interfaces;
 using Obmevan.SmartSuite.Database.Schema.RiskAssessment;
 using Obmevan.SmartSuite.Database.Schema.Tasks;
+using ServiceStack;
 using SQLite;
 using Xamarin.Forms;
 using Xamarin.Forms.Internals;
@@ -55,7 +57,18 @@ namespace SmartSuite.Tests
                 cfg.CreateMap<TaskExtraLogic, TaskExtraLogicScheme>();
                 cfg.CreateMap<RiskAssessmentInfo, RiskAssessmentInfoScheme>();
                 cfg.CreateMap<RiskAssessmentFolderData, RiskAssessmentFolderDataScheme>();
-                cfg.CreateMap<RiskAssessmentData, RiskAssessmentDataScheme>();
+                cfg.CreateMap<RiskAssessmentData, RiskAssessmentDataScheme>()
+                    .ForPath(x => x.Controls, y => y.MapFrom(x => x.Controls.ToJson()))
+                    .ForPath(x => x.RiskCodes, y => y.MapFrom(x => x.RiskCodes.ToJson()))
+                    .ForPath(x => x.HazardCodes, y => y.MapFrom(x => x.HazardCodes.ToJson()))
+                    .ForPath(x => x.PPEImagesIds, y => y.MapFrom(x => x.PPEImagesIds.ToJson()))
+                    .ForPath(x => x.PersonsAtRisk, y => y.MapFrom(x => x.PersonsAtRisk.ToJson()));
+                cfg.CreateMap<RiskAssessmentDataScheme, RiskAssessmentData>()
+                    .ForPath(x => x.Controls, y => y.MapFrom(x => x.Controls.ConvertTo<List<int>>()))
+                    .ForPath(x => x.RiskCodes, y => y.MapFrom(x => x.RiskCodes.ConvertTo<List<string>>()))
+                    .ForPath(x => x.HazardCodes, y => y.MapFrom(x => x.HazardCodes.ConvertTo<List<string>>()))
+                    .ForPath(x => x.PPEImagesIds, y => y.MapFrom(x => x.PPEImagesIds.ConvertTo<List<int>>()))
+                    .ForPath(x => x.PersonsAtRisk, y => y.MapFrom(x => x.PersonsAtRisk.ConvertTo<List<PersonsAtRiskInfo>>()));
                 cfg.CreateMap<RiskAssessmentInitData, RiskAssessmentInitDataScheme>().ForMember(x => x.Codes, y => y.MapFrom(z => z.Codes.Codes));
                 cfg.CreateMap<RiskAssessmentInitDataScheme, RiskAssessmentInitData>().ForMember(x => x.Codes, y => y.MapFrom(z => z.Codes));
                 cfg.CreateMap<CodesInfo, CodeScheme>().ReverseMap();

@@ -99,6 +99,7 @@ namespace SmartSuite.Tests
             Assert.Equal(isLoggedIn, response.IsSuccess);
             Assert.Equal(isLoggedIn, restarted.IsLoggedIn && ApplicationSettings.RememberMe);
             Assert.Equal(isLoggedIn, restarted.UserHasAccessToAnyMode);
+            Assert.Equal(isLoggedIn, ApplicationSettings.Token.Length > 0);
 
             restarted.Logout();
             Assert.False(restarted.IsLoggedIn || restarted.UserHasAccessToAnyMode);
