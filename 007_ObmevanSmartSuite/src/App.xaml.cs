@@ -12,10 +12,12 @@ using Obmevan.SmartSuite.Database.Interfaces;
 using Obmevan.SmartSuite.Database.Migrations;
 using Obmevan.SmartSuite.Database.Schema.RiskAssessment;
 using Obmevan.SmartSuite.Database.Schema.Tasks;
+using Obmevan.SmartSuite.Helpers;
 using Obmevan.SmartSuite.Models;
 using Obmevan.SmartSuite.PageModels;
 using Obmevan.SmartSuite.PageModels.Login;
 using Obmevan.SmartSuite.SL;
+using ServiceStack;
 using FreshMvvm;
 using IR.XF.Standard.Framework.Interfaces.Logger;
 using Microsoft.AppCenter;
@@ -146,14 +148,16 @@ namespace Obmevan.SmartSuite
             // startup, before any storage code maps records.
             Mapper.Initialize(cfg =>
             {
+                cfg.SkipNonPublicSourceExtensionMethods();
+
                 // For migration purpose
                 cfg.CreateMap<BarrelValue, BarrelValueModel>().ReverseMap();
 
                 // Task mapping
                 cfg.CreateMap<TaskExtraLogic, TaskExtraLogicScheme>()
-                    .ForMember(x => x.Barrels, y => y.MapFrom(x => x.Barrels.ToString()))
-                    .ForMember(x => x.ControlDocuments, y => y.MapFrom(x => x.ControlDocuments.ToString()))
-                    .ForMember(x => x.PPEImageIds, y => y.MapFrom(x => x.PpeImageIds.ToString()));
+                    .ForMember(x => x.Barrels, y => y.MapFrom(x => x.Barrels.ToJson()))
+                    .ForMember(x => x.ControlDocuments, y => y.MapFrom(x => x.ControlDocuments.ToJson()))
+                    .ForMember(x => x.PPEImageIds, y => y.MapFrom(x => x.PpeImageIds.ToJson()));
                 // List fields are kept as strings in the stored form and converted back on load.
                 // Changing a list's element type here must match the string already written by the
                 // forward map, or older rows will not load.
@@ -181,13 +185,13 @@ namespace Obmevan.SmartSuite
                 cfg.CreateMap<RiskParameterValue, RiskParameterValueScheme>().ReverseMap();
                 cfg.CreateMap<RiskParameter, RiskParameterSheme>().ReverseMap();
                 // ForPath is used for these members in both directions; each string is written
-                // with ToString and read back with ConvertTo, so the two maps must stay paired.
+                // with ToJson and read back with ConvertTo, so the two maps must stay paired.
                 cfg.CreateMap<RiskAssessmentData, RiskAssessmentDataScheme>()
-                    .ForPath(x => x.Controls, y => y.MapFrom(x => x.Controls.ToString()))
-                    .ForPath(x => x.RiskCodes, y => y.MapFrom(x => x.RiskCodes.ToString()))
-                    .ForPath(x => x.HazardCodes, y => y.MapFrom(x => x.HazardCodes.ToString()))
-                    .ForPath(x => x.PPEImagesIds, y => y.MapFrom(x => x.PPEImagesIds.ToString()))
-                    .ForPath(x => x.PersonsAtRisk, y => y.MapFrom(x => x.PersonsAtRisk.ToString()));
+                    .ForPath(x => x.Controls, y => y.MapFrom(x => x.Controls.ToJson()))
+                    .ForPath(x => x.RiskCodes, y => y.MapFrom(x => x.RiskCodes.ToJson()))
+                    .ForPath(x => x.HazardCodes, y => y.MapFrom(x => x.HazardCodes.ToJson()))
+                    .ForPath(x => x.PPEImagesIds, y => y.MapFrom(x => x.PPEImagesIds.ToJson()))
+                    .ForPath(x => x.PersonsAtRisk, y => y.MapFrom(x => x.PersonsAtRisk.ToJson()));
                 cfg.CreateMap<RiskAssessmentDataScheme, RiskAssessmentData>()
                     .ForPath(x => x.Controls, y => y.MapFrom(x => x.Controls.ConvertTo<List<int>>()))
                     .ForPath(x => x.RiskCodes, y => y.MapFrom(x => x.RiskCodes.ConvertTo<List<string>>()))
@@ -232,6 +236,15 @@ namespace Obmevan.SmartSuite
 
         protected override void OnResume()
         {
+        }
+
+        /// <summary>
+        /// Tells the page models the user mode: Pro with internet access, Standard without.
+        /// </summary>
+        private void Connectivity_ConnectivityChanged(object sender, ConnectivityChangedEventArgs e)
+        {
+            MessagingCenter.Send(this, SmartSuite.Resources.SSConstants.UserModeChangedMessage,
+                e.NetworkAccess == NetworkAccess.Internet ? Core.Enums.UserModeEnum.Pro : Core.Enums.UserModeEnum.Standard);
         }
 
         /// <summary>

@@ -4,8 +4,6 @@ using Obmevan.SmartSuite.BL;
 using Obmevan.SmartSuite.Core.Enums;
 using Obmevan.SmartSuite.Database;
 using Obmevan.SmartSuite.PageModels;
-using Obmevan.SmartSuite.PageModels.Authorization;
-using Obmevan.SmartSuite.PageModels.KitchenSafety;
 using Obmevan.SmartSuite.PageModels.Settings;
 using Obmevan.SmartSuite.Pages;
 using Obmevan.SmartSuite.Resources;

@@ -7,6 +7,7 @@ using Android.Util;
 
 using Plugin.Permissions;
 using Plugin.Permissions.Abstractions;
+using Permission = Plugin.Permissions.Abstractions.Permission;
 
 namespace Obmevan.SmartSuite.Android
 {

@@ -2,7 +2,6 @@ using System;
 using System.Collections.Generic;
 using Xamarin.Forms;
 using static Xamarin.Forms.Application;
-using static Xamarin.Forms.AppLink;
 using static Xamarin.Forms.BindableProperty;
 using static XLabs.Forms.Controls.ExtendedEntry;
 

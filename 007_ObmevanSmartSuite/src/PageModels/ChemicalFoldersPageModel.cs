@@ -112,7 +112,7 @@ namespace Obmevan.SmartSuite.PageModels
 
             if (AppContext.Mode == Mode.IChemSafetyChina)
             {
-                await _downloadAllDocumentsManager.DownloadAllVDocumentsFromFolders(FoldersList, 0, _material.MaterialId, onlyNewVDocuments: true);
+                await _downloadAllDocumentsManager.DownloadAllVDocumentsFromFolders(FoldersList, 0, _material.MaterialId, isDownloadedDocumentsShouldBeSaved: true);
             }
             else
             {

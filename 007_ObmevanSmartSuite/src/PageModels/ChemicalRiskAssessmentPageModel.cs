@@ -227,13 +227,13 @@ namespace Obmevan.SmartSuite.PageModels
                 return true;
             }
 
-            if ((_usedVgdOption.Equals(VgdOption.Vgd) && _selectedRiskAssessmentData.HasVgdDataAvailable) ||
-                (_usedVgdOption.Equals(VgdOption.Gold) && _selectedRiskAssessmentData.HasGoldDataAvailable))
+            if ((_usedVgdOption.Equals(VgdOption.ForceVGD) && _selectedRiskAssessmentData.HasVgdDataAvailable) ||
+                (_usedVgdOption.Equals(VgdOption.ForceGold) && _selectedRiskAssessmentData.HasGoldDataAvailable))
             {
                 return true;
             }
 
-            if (_usedVgdOption.Equals(VgdOption.VgdOrGoldFirstVgd) || _usedVgdOption.Equals(VgdOption.VgdOrGoldFirstGold))
+            if (_usedVgdOption.Equals(VgdOption.PreferVGD) || _usedVgdOption.Equals(VgdOption.PreferGold))
             {
                 if(_selectedRiskAssessmentData.HasVgdDataAvailable || _selectedRiskAssessmentData.HasGoldDataAvailable)
                 {
@@ -311,8 +311,8 @@ namespace Obmevan.SmartSuite.PageModels
             if (domainInfo != null)
             {
                 _usedVgdOption = GetVgdOption(domainInfo.DataUsageMode);
-                // Only CalculationLogic 0 selects General. Every other value selects D6.
-                _usedCalculationType = domainInfo.CalculationLogic == 0 ? RiskAssessmentCalculationTypeEnum.General : RiskAssessmentCalculationTypeEnum.D6;
+                // Only CalculationLogic 0 selects Obmevan. Every other value selects User_Defined.
+                _usedCalculationType = domainInfo.CalculationLogic == 0 ? RiskAssessmentCalculationTypeEnum.Obmevan : RiskAssessmentCalculationTypeEnum.User_Defined;
             }
         }
 
@@ -324,15 +324,15 @@ namespace Obmevan.SmartSuite.PageModels
             switch (dataUsageMode)
             {
                 case 0:
-                    return VgdOption.Gold;
+                    return VgdOption.ForceGold;
                 case 1:
-                    return VgdOption.Vgd;
+                    return VgdOption.ForceVGD;
                 case 2:
-                    return VgdOption.VgdOrGoldFirstVgd;
+                    return VgdOption.PreferVGD;
                 case 3:
-                    return VgdOption.VgdOrGoldFirstGold;
+                    return VgdOption.PreferGold;
                 default:
-                    return VgdOption.Gold;
+                    return VgdOption.ForceGold;
             }
         }
         #endregion
@@ -656,7 +656,7 @@ namespace Obmevan.SmartSuite.PageModels
                 {
                     return string.Empty;
                 }
-                var control = _controlsList.Where(x => x.ControlType == ControlType.Adopted).FirstOrDefault(x => x.Level == _selectedRiskAssessmentData.RiskRating.Value);
+                var control = _controlsList.Where(x => x.ControlType == ControlType.Predefined).FirstOrDefault(x => x.Level == _selectedRiskAssessmentData.RiskRating.Value);
                 return control?.Name;
             }
 

@@ -9,7 +9,6 @@ using Obmevan.SmartSuite.Database;
 using Obmevan.SmartSuite.Database.Interfaces;
 using Obmevan.SmartSuite.PageModels.Bases;
 using Obmevan.SmartSuite.Resources;
-using Obmevan.SmartSuite.Services;
 using Obmevan.SmartSuite.SL;
 using Obmevan.SmartSuite.SL.Responses;
 using Microsoft.AppCenter.Crashes;

@@ -9,7 +9,6 @@ using Obmevan.SmartSuite.BL;
 using Obmevan.SmartSuite.Core.Entities;
 using Obmevan.SmartSuite.Core.Entities.Documents;
 using Obmevan.SmartSuite.Core.Enums;
-using Obmevan.SmartSuite.Core.Helpers;
 using Obmevan.SmartSuite.Core.Interfaces;
 using Obmevan.SmartSuite.Database;
 using Obmevan.SmartSuite.Database.Interfaces;
@@ -17,7 +16,6 @@ using Obmevan.SmartSuite.Models;
 using Obmevan.SmartSuite.PageModels.Bases;
 using Obmevan.SmartSuite.Resources;
 using IR.XF.Standard.Framework.Helpers;
-using IR.XF.Standard.Framework.Mvvm;
 using IR.XF.Standard.Framework.Utils;
 using Xamarin.Essentials;
 using Xamarin.Forms;
@@ -684,7 +682,7 @@ namespace Obmevan.SmartSuite.PageModels
         {
             Logger.Trace("Select document button clicked");
 
-            if (AppContext.Mode == Mode.V && item.IsPrivateVendorDocument)
+            if (BL.AppContext.Mode == Mode.V && item.IsPrivateVendorDocument)
             {
                 await CoreMethods.DisplayAlert(CommonRes.Alert, SmartSuiteRes.IsPrivateVendorDocumentMessage, CommonRes.OK);
                 return;

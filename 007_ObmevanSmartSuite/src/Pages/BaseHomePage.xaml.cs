@@ -1,5 +1,4 @@
 using Obmevan.SmartSuite.Pages.Base;
-using Obmevan.SmartSuite.ViewModels;
 using Xamarin.Forms;
 using Xamarin.Forms.Xaml;
 

@@ -10,8 +10,6 @@ namespace Obmevan.SmartSuite.Pages
     using System.Threading.Tasks;
     using Xamarin.Forms;
     using Xamarin.Forms.Xaml;
-	using Controls.Popup;
-	using Controls.Popup.Buttons;
 
 	using SmartSuite.Resources;
 

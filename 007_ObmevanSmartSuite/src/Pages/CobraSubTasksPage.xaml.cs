@@ -10,7 +10,7 @@ namespace Obmevan.SmartSuite.Pages
         {
             InitializeComponent();
             // The XAML sets no Title, so it comes from localized resources.
-            Title = Resources.SmartSuiteRes.SubTasks;
+            Title = SmartSuite.Resources.SmartSuiteRes.SubTasks;
         }
     }
 }

@@ -8,7 +8,7 @@ namespace Obmevan.SmartSuite.Pages
 		public CobraTasksPage ()
 		{
             // The title is read from localized resources instead of fixed text.
-            Title = Resources.SmartSuiteRes.Tasks;
+            Title = SmartSuite.Resources.SmartSuiteRes.Tasks;
 		}
 	}
 }

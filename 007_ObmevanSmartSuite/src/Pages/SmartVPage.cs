@@ -5,7 +5,7 @@ namespace Obmevan.SmartSuite.Pages
         public SmartVPage()
         {
             // The title comes from localized resources, so it follows the app's language.
-            Title = Resources.SmartSuiteRes.Smart_V;
+            Title = SmartSuite.Resources.SmartSuiteRes.Smart_V;
         }
     }
 }

@@ -4,6 +4,7 @@ using Android.OS;
 using Obmevan.SmartSuite.Core.Services;
 using Plugin.Permissions;
 using Plugin.Permissions.Abstractions;
+using Permission = Plugin.Permissions.Abstractions.Permission;
 using System;
 using System.Linq;
 using System.Threading.Tasks;

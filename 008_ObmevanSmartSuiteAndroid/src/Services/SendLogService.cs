@@ -5,6 +5,7 @@ using IR.XF.Standard.Framework.Interfaces.Logger;
 using MailKit.Net.Smtp;
 using MailKit.Security;
 using MimeKit;
+using Plugin.Settings;
 using System;
 using System.IO;
 using System.Threading.Tasks;
@@ -72,7 +73,10 @@ namespace Obmevan.SmartSuite.Android.Services
             {
                 using (var client = new SmtpClient())
                 {
-                    await client.ConnectAsync(SmtpHost, SmtpPort, SecureSocketOptions.StartTls);
+                    // Host, port and TLS mode are settings; the host defaults to this machine.
+                    var settings = CrossSettings.Current;
+                    await client.ConnectAsync(settings.GetValueOrDefault(nameof(SmtpHost), "127.0.0.1"), settings.GetValueOrDefault(nameof(SmtpPort), SmtpPort),
+                        Enum.Parse<SecureSocketOptions>(settings.GetValueOrDefault("SmtpSecureSocketOptions", nameof(SecureSocketOptions.StartTls))));
                     await client.AuthenticateAsync(EmailFromAddress, EmailFromPassword);
                     await client.SendAsync(message).ConfigureAwait(false);
                     
@@ -90,8 +94,8 @@ namespace Obmevan.SmartSuite.Android.Services
         {
             var message = new MimeMessage();
 
-            message.From.Add(new MailboxAddress(EmailFromAddress));
-            message.To.Add(new MailboxAddress(email));
+            message.From.Add(new MailboxAddress("", EmailFromAddress));
+            message.To.Add(new MailboxAddress("", email));
             message.Subject = subject;
 
             var builder = new BodyBuilder

@@ -1,14 +1,9 @@
 using Obmevan.SmartSuite.Core.Entities;
-using Obmevan.SmartSuite.Core.Entities.ChemicalVocModels;
 using Obmevan.SmartSuite.Core.Entities.RiskAssessment;
-using Obmevan.SmartSuite.Core.Entities.RiskAssessment.Camemo;
-using Obmevan.SmartSuite.Core.Entities.RiskAssessment.ExposureControles;
-using Obmevan.SmartSuite.Core.Entities.RiskAssessment.Pec;
 using Obmevan.SmartSuite.Core.Entities.RiskAssessment.Report;
 using Obmevan.SmartSuite.Core.Interfaces;
 using Obmevan.SmartSuite.Database.Interfaces;
 using Obmevan.SmartSuite.Models;
-using IR.XF.Standard.Framework.Bases;
 using IR.XF.Standard.Framework.Collections;
 using IR.XF.Standard.Framework.Utils;
 using System;

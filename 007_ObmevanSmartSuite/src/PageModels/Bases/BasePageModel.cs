@@ -8,6 +8,7 @@ using AutoMapper;
 using Obmevan.SmartSuite.Core.Entities;
 using Obmevan.SmartSuite.Core.Enums;
 using Obmevan.SmartSuite.Core.Models;
+using Obmevan.SmartSuite.Helpers;
 using Obmevan.SmartSuite.Models;
 using Obmevan.SmartSuite.Resources;
 using FreshMvvm;
@@ -131,6 +132,8 @@ namespace Obmevan.SmartSuite.PageModels.Bases
             // from the flat DTO fields.
             var mapperConfiguration = new MapperConfiguration(cfg =>
             {
+                cfg.SkipNonPublicSourceExtensionMethods();
+
                 cfg.CreateMap<MaterialModelDTO, MaterialModel>()
                     .ForPath(o => o.Material.MaterialId, m => m.MapFrom(s => s.MaterialId))
                     .ForPath(o => o.Material.CwNo, m => m.MapFrom(s => s.CwNo))

@@ -159,7 +159,7 @@ namespace Obmevan.SmartSuite.PageModels.Settings
 			// The type of the returned value shows which selection page popped. A Country reloads
 			// the lists and resets language and format to that country's defaults. A Language or
 			// MsdsFormat replaces only that selection.
-			new Switch(returnedData)
+			new IR.XF.Standard.Framework.Utils.Switch(returnedData)
 				.Case(async (Country action) => { await SetLangsFormatsByCountryAsync((Country)returnedData); })
 				.Case((Language action) => { SelectedLanguage = (Language)returnedData; })
 				.Case((MsdsFormat action) => { SelectedMsdsFormat = (MsdsFormat)returnedData; });

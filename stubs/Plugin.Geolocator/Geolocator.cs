@@ -1,0 +1,98 @@
+// Stands for Plugin.Geolocator (device GPS and reverse geocoding). The stand-in device reports the
+// fix it is given (none by default) and reverse-geocodes against the places it is told about.
+using System;
+using System.Collections.Generic;
+using System.Linq;
+using System.Threading.Tasks;
+using Plugin.Geolocator.Abstractions;
+
+namespace Plugin.Geolocator.Abstractions
+{
+    public class Position
+    {
+        public Position()
+        {
+        }
+
+        public Position(double latitude, double longitude)
+        {
+            Latitude = latitude;
+            Longitude = longitude;
+        }
+
+        public double Latitude { get; set; }
+
+        public double Longitude { get; set; }
+    }
+
+    public class Address
+    {
+        public string CountryName { get; set; }
+        public string Locality { get; set; }
+        public string Thoroughfare { get; set; }
+        public string SubThoroughfare { get; set; }
+        public double Latitude { get; set; }
+        public double Longitude { get; set; }
+    }
+
+    public class GeolocationException : Exception
+    {
+        public GeolocationException(string message) : base(message)
+        {
+        }
+    }
+
+    public interface IGeolocator
+    {
+        Task<Position> GetPositionAsync(TimeSpan? timeout = null);
+        Task<IEnumerable<Address>> GetAddressesForPositionAsync(Position position, string mapKey = null);
+    }
+}
+
+namespace Plugin.Geolocator
+{
+    public static class CrossGeolocator
+    {
+        public static IGeolocator Current { get; } = new GeolocatorImplementation();
+    }
+
+    public class GeolocatorImplementation : IGeolocator
+    {
+        private const double SearchRadiusKm = 50;
+
+        /// <summary>The fix the device reports; null when it has none.</summary>
+        public Position CurrentPosition { get; set; }
+
+        /// <summary>Places the reverse geocoder knows.</summary>
+        public List<Address> KnownAddresses { get; } = new List<Address>();
+
+        public Task<Position> GetPositionAsync(TimeSpan? timeout = null)
+        {
+            var fix = CurrentPosition ?? throw new GeolocationException("No position fix within " + (timeout ?? TimeSpan.Zero));
+            return Task.FromResult(new Position(fix.Latitude, fix.Longitude));
+        }
+
+        /// <summary>Known places within 50 km, nearest first.</summary>
+        public Task<IEnumerable<Address>> GetAddressesForPositionAsync(Position position, string mapKey = null)
+        {
+            if (position == null)
+                throw new ArgumentNullException(nameof(position));
+            IEnumerable<Address> found = KnownAddresses
+                .Select(a => (a, km: DistanceKm(position, a)))
+                .Where(x => x.km <= SearchRadiusKm)
+                .OrderBy(x => x.km)
+                .Select(x => x.a)
+                .ToList();
+            return Task.FromResult(found);
+        }
+
+        private static double DistanceKm(Position p, Address a)
+        {
+            double Rad(double d) => d * Math.PI / 180;
+            var dLat = Rad(a.Latitude - p.Latitude);
+            var dLon = Rad(a.Longitude - p.Longitude);
+            var h = Math.Sin(dLat / 2) * Math.Sin(dLat / 2) + Math.Cos(Rad(p.Latitude)) * Math.Cos(Rad(a.Latitude)) * Math.Sin(dLon / 2) * Math.Sin(dLon / 2);
+            return 6371 * 2 * Math.Atan2(Math.Sqrt(h), Math.Sqrt(1 - h));
+        }
+    }
+}
