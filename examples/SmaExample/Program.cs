@@ -21,7 +21,6 @@ using RFID.IO.Zebra;
 using RFID.IO.Zebra.Android;
 using SQLite;
 using Xamarin.Forms;
-using Xamarin.Forms.Internals;
 
 namespace SmaExample
 {
@@ -38,7 +37,7 @@ namespace SmaExample
             Directory.CreateDirectory(DataFolder);
             File.Delete(Path.Combine(DataFolder, "sma.db3"));
             Environment.SetEnvironmentVariable("PLUGIN_SETTINGS_FILE", Path.Combine(DataFolder, "settings.json"));
-            Device.PlatformServices = new Headless();
+            Forms.Init(null, null);
             DependencyService.Register<ISQLite, FileSqlite>();
             DependencyService.Register<IEventsSender, ConsoleEventsSender>();
             var server = args.Length > 0 ? null : SmaServer.Program.Start("http://127.0.0.1:0");
@@ -138,27 +137,6 @@ namespace SmaExample
 
             public void SendEvent(AnalyticsEventsEnum events, System.Collections.Generic.Dictionary<string, string> properties) =>
                 Console.WriteLine($"event: {events} {string.Join(", ", properties?.Select(p => p.Key + "=" + p.Value) ?? Enumerable.Empty<string>())}");
-        }
-
-        /// <summary>Lets DependencyService run without a phone: the assemblies are this process's.</summary>
-        class Headless : IPlatformServices
-        {
-            public Assembly[] GetAssemblies() => AppDomain.CurrentDomain.GetAssemblies();
-            public OSAppTheme RequestedTheme => OSAppTheme.Light;
-            public bool IsInvokeRequired => false;
-            public string RuntimePlatform => "Headless";
-            public double GetNamedSize(NamedSize size, Type targetElementType, bool useOldSizes) => 14;
-            public void BeginInvokeOnMainThread(Action action) => action();
-            public void StartTimer(TimeSpan interval, Func<bool> callback) => throw new NotSupportedException();
-            public Ticker CreateTicker() => throw new NotSupportedException();
-            public string GetHash(string input) => throw new NotSupportedException();
-            public string GetMD5Hash(string input) => throw new NotSupportedException();
-            public Color GetNamedColor(string name) => throw new NotSupportedException();
-            public SizeRequest GetNativeSize(VisualElement view, double widthConstraint, double heightConstraint) => throw new NotSupportedException();
-            public Task<Stream> GetStreamAsync(Uri uri, CancellationToken cancellationToken) => throw new NotSupportedException();
-            public IIsolatedStorageFile GetUserStoreForApplication() => throw new NotSupportedException();
-            public void OpenUriAction(Uri uri) => throw new NotSupportedException();
-            public void QuitApplication() => throw new NotSupportedException();
         }
     }
 }

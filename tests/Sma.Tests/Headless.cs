@@ -1,12 +1,9 @@
 using System;
 using System.IO;
-using System.Reflection;
-using System.Threading;
 using System.Threading.Tasks;
 using Obmevan.SMA.Database.Interfaces;
 using SQLite;
 using Xamarin.Forms;
-using Xamarin.Forms.Internals;
 
 [assembly: Xunit.CollectionBehavior(DisableTestParallelization = true)]
 
@@ -25,28 +22,8 @@ namespace Sma.Tests
             Folder = Path.Combine(Path.GetTempPath(), "sma-tests-" + Guid.NewGuid().ToString("N"));
             Directory.CreateDirectory(Folder);
             Environment.SetEnvironmentVariable("PLUGIN_SETTINGS_FILE", Path.Combine(Path.GetTempPath(), "sma-tests-settings.json"));
-            Device.PlatformServices = new PlatformServices();
+            Forms.Init(null, null);
             DependencyService.Register<ISQLite, TempSqlite>();
-        }
-
-        class PlatformServices : IPlatformServices
-        {
-            public Assembly[] GetAssemblies() => AppDomain.CurrentDomain.GetAssemblies();
-            public OSAppTheme RequestedTheme => OSAppTheme.Light;
-            public bool IsInvokeRequired => false;
-            public string RuntimePlatform => "Headless";
-            public double GetNamedSize(NamedSize size, Type targetElementType, bool useOldSizes) => 14;
-            public void BeginInvokeOnMainThread(Action action) => action();
-            public void StartTimer(TimeSpan interval, Func<bool> callback) => throw new NotSupportedException();
-            public Ticker CreateTicker() => throw new NotSupportedException();
-            public string GetHash(string input) => throw new NotSupportedException();
-            public string GetMD5Hash(string input) => throw new NotSupportedException();
-            public Color GetNamedColor(string name) => throw new NotSupportedException();
-            public SizeRequest GetNativeSize(VisualElement view, double widthConstraint, double heightConstraint) => throw new NotSupportedException();
-            public Task<Stream> GetStreamAsync(Uri uri, CancellationToken cancellationToken) => throw new NotSupportedException();
-            public IIsolatedStorageFile GetUserStoreForApplication() => throw new NotSupportedException();
-            public void OpenUriAction(Uri uri) => throw new NotSupportedException();
-            public void QuitApplication() => throw new NotSupportedException();
         }
     }
 
