@@ -36,8 +36,8 @@ namespace Obmevan.SmartSuite
                 new MenuItem {Id = SmartSuiteRes.Smart_Mini, Title = SmartSuiteRes.MenuItemMini, IconSource = "radiobutton", IconSourceSelected = "radiobuttonselected", Mode = Mode.Smart_Mini},
                 new MenuItem {Id = SmartSuiteRes.Smart_Cobra, Title = SmartSuiteRes.MenuItemCobra, IconSource = "radiobutton", IconSourceSelected = "radiobuttonselected", Mode = Mode.Smart_Cobra},
                 new MenuItem {Id = SmartSuiteRes.Smart_Er, Title = SmartSuiteRes.MenuItemEr, IconSource = "radiobutton",  IconSourceSelected = "radiobuttonselected", Mode = Mode.Smart_Er},
-                new MenuItem {Id = SmartSuiteRes.MenuItemSync, Title = SmartSuiteRes.MenuItemSync, IconSource = "synchronizationicon"},
-                new MenuItem {Id = SmartSuiteRes.MenuItemSettings, Title = SmartSuiteRes.MenuItemSettings, IconSource = "triangle"},
+                new MenuItem {Id = SmartSuiteRes.MenuItemSync, Title = SmartSuiteRes.MenuItemSync, IconSource = "synchronizationicon", Mode = Mode.Message},
+                new MenuItem {Id = SmartSuiteRes.MenuItemSettings, Title = SmartSuiteRes.MenuItemSettings, IconSource = "triangle", Mode = Mode.Message},
             };
             // Stays Initial unless a privilege matches; SetSelectedMenuItem then finds no item for
             // Initial and throws on the null.
@@ -81,7 +81,8 @@ namespace Obmevan.SmartSuite
                 this.AddPage<SmartErPageModel>(SmartSuiteRes.Smart_Er);
             }
 
-            // Sync and settings pages are always added, whatever the privileges.
+            // Sync and settings pages are always added, whatever the privileges; their Message rows
+            // stay tappable.
             AddPage<SyncPageModel>(SmartSuiteRes.MenuItemSync);
             AddPage<SettingsPageModel>(SmartSuiteRes.MenuItemSettings);
 

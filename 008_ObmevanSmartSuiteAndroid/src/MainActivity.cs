@@ -10,6 +10,7 @@ using Obmevan.SmartSuite.Core.Constants;
 using Obmevan.SmartSuite.Core.Services;
 using Obmevan.SmartSuite.Database.Interfaces;
 using Obmevan.SmartSuite.Interfaces;
+using Obmevan.SmartSuite.Pages.Base;
 using Plugin.CurrentActivity;
 using Plugin.Toasts;
 using Toasts.Forms.Plugin.Droid;
@@ -54,6 +55,9 @@ namespace Obmevan.SmartSuite.Android
             DependencyService.Register<IToastNotificator, ToastNotification>();
 
             LoadApplication(new App());
+
+            // The root page's exit dialog sends Shutdown once the user confirms.
+            MessagingCenter.Subscribe<BasePage>(this, "Shutdown", page => Finish());
         }
 
         public override void OnRequestPermissionsResult(int requestCode, string[] permissions, AndroidPermission[] grantResults)

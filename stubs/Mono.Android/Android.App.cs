@@ -25,6 +25,9 @@ namespace Android.App
         private static readonly Application _context = new Application();
 
         public static Context Context => _context;
+
+        /// <summary>The main thread's context, set by the host that runs the main loop; while null, calls run on the caller's thread.</summary>
+        public static System.Threading.SynchronizationContext SynchronizationContext { get; set; }
     }
 
     public class Activity : Context

@@ -26,8 +26,15 @@ namespace Android.Content
                 return GrantedPermissions.Contains(permission) ? Permission.Granted : Permission.Denied;
         }
 
-        /// <summary>Every intent is recorded in <see cref="Instrumentation.StartedIntents"/>; one naming an activity class launches it.</summary>
-        public virtual void StartActivity(Intent intent) => Instrumentation.Start(intent);
+        /// <summary>Every intent is recorded in <see cref="Instrumentation.StartedIntents"/>; one naming an activity class launches it, on the main thread when there is one.</summary>
+        public virtual void StartActivity(Intent intent)
+        {
+            var main = Application.SynchronizationContext;
+            if (main == null || System.Threading.SynchronizationContext.Current == main)
+                Instrumentation.Start(intent);
+            else
+                main.Post(_ => Instrumentation.Start(intent), null);
+        }
     }
 
     [Flags]

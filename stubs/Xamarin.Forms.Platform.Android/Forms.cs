@@ -1,5 +1,6 @@
 // Stands for Xamarin.Forms.Forms of Xamarin.Forms.Platform.Android: Init installs platform services
-// that run Forms on plain .NET (no screen: main-thread calls run inline, timers on the thread pool).
+// that run Forms on plain .NET (no screen: main-thread calls go to the main thread's context when the
+// host set one, else run inline; timers and animation ticks run on the main thread too).
 using System;
 using System.Collections.Generic;
 using System.IO;
@@ -21,6 +22,8 @@ namespace Xamarin.Forms
         {
             Context = activity;
             Device.PlatformServices = new HeadlessPlatformServices();
+            Device.Info = new PhoneDeviceInfo();
+            Device.SetIdiom(TargetIdiom.Phone);
             DependencyService.Register<ISystemResourcesProvider, HeadlessSystemResources>();
             DependencyService.Register<IDeserializer, InMemoryDeserializer>();
             IsInitialized = true;
@@ -30,15 +33,22 @@ namespace Xamarin.Forms
         {
             public Assembly[] GetAssemblies() => AppDomain.CurrentDomain.GetAssemblies();
             public OSAppTheme RequestedTheme => OSAppTheme.Light;
-            public bool IsInvokeRequired => false;
+            private static SynchronizationContext Main => global::Android.App.Application.SynchronizationContext;
+            public bool IsInvokeRequired => Main != null && SynchronizationContext.Current != Main;
             public string RuntimePlatform => Device.Android;
             public double GetNamedSize(NamedSize size, Type targetElementType, bool useOldSizes) =>
                 size == NamedSize.Micro ? 10 : size == NamedSize.Small ? 12 : size == NamedSize.Large ? 18 : 14;
-            public void BeginInvokeOnMainThread(Action action) => action();
+            public void BeginInvokeOnMainThread(Action action)
+            {
+                if (Main == null)
+                    action();
+                else
+                    Main.Post(_ => action(), null);
+            }
             public void StartTimer(TimeSpan interval, Func<bool> callback)
             {
                 Timer timer = null;
-                timer = new Timer(_ => { if (!callback()) timer.Dispose(); }, null, interval, interval);
+                timer = new Timer(_ => BeginInvokeOnMainThread(() => { if (!callback()) timer.Dispose(); }), null, interval, interval);
             }
             public Ticker CreateTicker() => new HeadlessTicker();
             public string GetHash(string input) => throw new NotSupportedException();
@@ -51,10 +61,27 @@ namespace Xamarin.Forms
             public void QuitApplication() => throw new NotSupportedException();
         }
 
+        /// <summary>A portrait phone screen of 1080x1920 pixels at scale 3.</summary>
+        private sealed class PhoneDeviceInfo : DeviceInfo
+        {
+            public override Size PixelScreenSize => new Size(1080, 1920);
+            public override Size ScaledScreenSize => new Size(360, 640);
+            public override double ScalingFactor => 3;
+        }
+
         private sealed class HeadlessTicker : Ticker
         {
             private Timer _timer;
-            protected override void EnableTimer() => _timer = new Timer(_ => SendSignals(), null, 16, 16);
+            // Signals go to the thread that started the animations (the main thread), never to the timer's.
+            protected override void EnableTimer()
+            {
+                var main = global::Android.App.Application.SynchronizationContext ?? SynchronizationContext.Current;
+                _timer = new Timer(_ =>
+                {
+                    if (main == null) Device.BeginInvokeOnMainThread(() => SendSignals());
+                    else main.Post(__ => SendSignals(), null);
+                }, null, 16, 16);
+            }
             protected override void DisableTimer() { _timer?.Dispose(); _timer = null; }
         }
 

@@ -32,12 +32,13 @@ namespace Obmevan.SmartSuite.Controls
     }
 
     /// <summary>
-    /// Toolbar item that leaves its page's toolbar while IsVisible is false and comes back when true.
+    /// Toolbar item that leaves its page's toolbar while IsVisible is false and comes back when true;
+    /// the toolbar is changed later on the main thread, as the page may be walking its items then.
     /// </summary>
     public class HideableToolbarItem : ToolbarItem
     {
         public static readonly BindableProperty IsVisibleProperty = BindableProperty.Create(nameof(IsVisible), typeof(bool), typeof(HideableToolbarItem), true,
-            propertyChanged: (b, o, n) => ((HideableToolbarItem)b).UpdateVisibility((bool)n));
+            propertyChanged: (b, o, n) => Device.BeginInvokeOnMainThread(() => ((HideableToolbarItem)b).UpdateVisibility((bool)n)));
 
         private Page _page;
 

@@ -460,6 +460,12 @@ namespace Obmevan.SmartSuite.PageModels
 
         public ICommand OpenCobraTasksPageCommand => SingleExecutionCommand.FromFunc(ExecuteOpenCobraTasksPageCommandAsync);
 
+        /// <summary>
+        /// The folder row opens the folders that hold this chemical.
+        /// </summary>
+        public ICommand OpenFoldersPageCommand => SingleExecutionCommand.FromFunc(() => CoreMethods.PushPageModel<ChemicalFoldersPageModel>(
+            new Material { MaterialId = _selectedRiskAssessmentData.MaterialId ?? 0, Name = _selectedRiskAssessmentData.ChemicalName }));
+
         public ICommand SaveRiskAssessmentCommand => SingleExecutionCommand.FromFunc(ExecuteSaveRiskAssessmentCommandAsync);
 
         public ICommand SaveRiskAssessmentWhenBackCommand => SingleExecutionCommand.FromFunc(ExecuteSaveRiskAssessmentWhenBackCommandAsync);

@@ -10,6 +10,13 @@ namespace Obmevan.SmartSuite.Resources
         public const string RootFolderName = "Enterprise";
 
         public const string UserModeChangedMessage = "UserModeChangedMessage";
+
+        /// <summary>
+        /// The demo account the Try demo button signs in with.
+        /// </summary>
+        public const string DemoDomain = "demo";
+        public const string DemoUserName = "demo";
+        public const string DemoPassword = "demo123";
         
     }
 }

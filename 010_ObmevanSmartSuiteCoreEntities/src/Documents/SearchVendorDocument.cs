@@ -7,7 +7,7 @@ namespace Obmevan.SmartSuite.Core.Entities.Documents
     /// </summary>
     public class SearchVendorDocumentRequest
     {
-        public long FolderId { get; set; }
+        public long? FolderId { get; set; }
         public int MaterialId { get; set; }
         public bool IsShowOwn { get; set; }
     }

@@ -1,3 +1,5 @@
+using System.Threading.Tasks;
+
 namespace Obmevan.SmartSuite.Core.Interfaces
 {
     /// <summary>
@@ -8,5 +10,9 @@ namespace Obmevan.SmartSuite.Core.Interfaces
         bool IsLoggedIn { get; }
 
         bool UserHasAccessToAnyMode { get; }
+
+        Task<bool> CanDomainAuthBySso(string domainName);
+
+        void Logout();
     }
 }

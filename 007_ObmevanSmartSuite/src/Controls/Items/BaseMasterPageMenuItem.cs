@@ -21,15 +21,17 @@ namespace Obmevan.SmartSuite.Controls.Items
     }
 
     /// <summary>
-    /// Side-menu row of a message entry: its title only.
+    /// Side-menu row of a message entry (sync, settings): its icon and title.
     /// </summary>
     public class MasterPageMenuItem : BaseMasterPageMenuItem
     {
         public MasterPageMenuItem()
         {
+            var icon = new Image { Margin = new Thickness(15, 0, 0, 0), VerticalOptions = LayoutOptions.Center };
+            icon.SetBinding(Image.SourceProperty, nameof(MenuItem.IconSource));
             var label = new Label { Margin = new Thickness(15, 0, 0, 0), VerticalOptions = LayoutOptions.Center };
             label.SetBinding(Label.TextProperty, nameof(MenuItem.Title));
-            var layout = new StackLayout { HeightRequest = 50, Orientation = StackOrientation.Horizontal, Children = { label } };
+            var layout = new StackLayout { HeightRequest = 50, Orientation = StackOrientation.Horizontal, Children = { icon, label } };
             Content = layout;
             AddTapHandler(layout);
         }

@@ -22,7 +22,7 @@ namespace Obmevan.SmartSuite.PageModels.Bases
     /// Base for pages that open a chemical's safety document, either from the local cache or by
     /// downloading it when online.
     /// </summary>
-    public class BaseChemicalPageModel : BasePageModel
+    public class BaseChemicalPageModel : FormBasedViewModel
     {
         protected readonly IChemicalManager _chemicalManager;
         protected readonly ISettingsManager _settingsManager;

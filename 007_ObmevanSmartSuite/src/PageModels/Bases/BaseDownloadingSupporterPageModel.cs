@@ -17,7 +17,7 @@ namespace Obmevan.SmartSuite.PageModels.Bases
     /// Collects the materials, their folders and the risk assessment report requests used for
     /// downloading everything together.
     /// </summary>
-    public class BaseDownloadingSupporterPageModel : BasePageModel
+    public class BaseDownloadingSupporterPageModel : FormBasedViewModel
     {
         protected readonly IChemicalManager _chemicalManager;
         protected readonly ISettingsManager _settingsManager;

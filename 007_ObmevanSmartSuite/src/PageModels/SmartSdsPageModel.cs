@@ -1,0 +1,23 @@
+using Obmevan.SmartSuite.Core.Enums;
+using Obmevan.SmartSuite.Core.Interfaces;
+using Obmevan.SmartSuite.Database.Interfaces;
+using Obmevan.SmartSuite.PageModels.Bases;
+using Obmevan.SmartSuite.SL;
+
+namespace Obmevan.SmartSuite.PageModels
+{
+    /// <summary>
+    /// Home page of Smart SDS: safety data sheets of the chemicals, for routine use.
+    /// </summary>
+    public class SmartSdsPageModel : BaseHomePageModel
+    {
+        public SmartSdsPageModel(IChemicalManager chemicalManager, ISettingsManager settingsManager,
+            ILocalStorage localStorage, IDownloadAllDocumentsManager downloadAllDocumentsManager, IServiceClient serviceClient,
+            IRiskAssessmentManager riskAssessmentManager)
+            : base(chemicalManager, settingsManager, localStorage, downloadAllDocumentsManager, serviceClient, riskAssessmentManager)
+        {
+        }
+
+        protected override Mode WorkMode => Mode.Routine;
+    }
+}
