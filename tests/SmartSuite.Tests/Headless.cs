@@ -40,7 +40,7 @@ namespace SmartSuite.Tests
         public static void Init()
         {
             Folder = Directory.CreateDirectory(Path.Combine(Path.GetTempPath(), "smartsuite-tests-" + Guid.NewGuid().ToString("N"))).FullName;
-            Device.PlatformServices = new PlatformServices();
+            Forms.Init(null, null);
             DependencyService.Register<ISQLite, TempSqlite>();
             DependencyService.Register<IFilesStorageService, TempLogFiles>();
             DependencyService.RegisterSingleton<ILogManager>(new FileLogManager(Path.Combine(Folder, "Log.txt")));
@@ -82,26 +82,6 @@ namespace SmartSuite.Tests
                 cfg.CreateMap<RiskParameterValue, RiskParameterValueScheme>().ReverseMap();
                 cfg.CreateMap<RiskAssessmentDomainInfo, RiskAssessmentDomainInfoScheme>().ReverseMap();
             });
-        }
-
-        class PlatformServices : IPlatformServices
-        {
-            public Assembly[] GetAssemblies() => AppDomain.CurrentDomain.GetAssemblies();
-            public OSAppTheme RequestedTheme => OSAppTheme.Light;
-            public bool IsInvokeRequired => false;
-            public string RuntimePlatform => "Headless";
-            public double GetNamedSize(NamedSize size, Type targetElementType, bool useOldSizes) => 14;
-            public void BeginInvokeOnMainThread(Action action) => action();
-            public void StartTimer(TimeSpan interval, Func<bool> callback) => throw new NotSupportedException();
-            public Ticker CreateTicker() => throw new NotSupportedException();
-            public string GetHash(string input) => throw new NotSupportedException();
-            public string GetMD5Hash(string input) => throw new NotSupportedException();
-            public Color GetNamedColor(string name) => throw new NotSupportedException();
-            public SizeRequest GetNativeSize(VisualElement view, double widthConstraint, double heightConstraint) => throw new NotSupportedException();
-            public Task<Stream> GetStreamAsync(Uri uri, CancellationToken cancellationToken) => throw new NotSupportedException();
-            public IIsolatedStorageFile GetUserStoreForApplication() => throw new NotSupportedException();
-            public void OpenUriAction(Uri uri) => throw new NotSupportedException();
-            public void QuitApplication() => throw new NotSupportedException();
         }
     }
 

@@ -38,7 +38,6 @@ namespace SmartSuite.UI.Tests
         {
             Environment.SetEnvironmentVariable("ESSENTIALS_NETWORK_ACCESS", "Internet");
             Headless.Init();
-            Forms.Init(null, null);
             AutoMapper.Mapper.Reset();
             DependencyService.RegisterSingleton<IToastNotificator>(new Toasts.Forms.Plugin.Droid.ToastNotification());
             DependencyService.RegisterSingleton<IDocumentDownloader>(new FileDownloader());
