@@ -31,7 +31,7 @@ namespace Obmevan.SmartSuite.SL
         /// Base address of the web service; SMARTSUITE_SERVICE_URL gives it unless it is set here.
         /// </summary>
         public static string BaseAddress { get; set; } =
-            Environment.GetEnvironmentVariable("SMARTSUITE_SERVICE_URL") ?? "http://127.0.0.1:5000";
+            Environment.GetEnvironmentVariable("SMARTSUITE_SERVICE_URL") ?? "http://127.0.0.1:5080";
 
         private static readonly HttpMessageHandler Handler = new HttpGZipClientHandler();
 

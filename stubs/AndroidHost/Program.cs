@@ -13,7 +13,6 @@ using System.Threading;
 using Android.App;
 using Android.Content;
 using Obmevan.SmartSuite.Android;
-using Obmevan.SmartSuite.SL;
 using Xamarin.Forms;
 using Xamarin.Forms.Internals;
 using Application = Xamarin.Forms.Application;
@@ -24,7 +23,6 @@ namespace AndroidHost
     {
         public static void Main(string[] args)
         {
-            BaseServiceClient.BaseAddress = Environment.GetEnvironmentVariable("SMARTSUITE_SERVICE_URL") ?? "http://127.0.0.1:5080";
             var host = new Host(Console.Out);
             host.Launch();
             string line;
