@@ -18,6 +18,8 @@ namespace Obmevan.SmartSuite.Models
         public int Id { get; set; }
 
         public string Name { get; set; }
+
+        public bool IsSelected { get; set; }
     }
 
     /// <summary>
@@ -34,6 +36,8 @@ namespace Obmevan.SmartSuite.Models
         public bool IsCWGold { get; set; }
 
         public bool IsPrivateVendorDocument { get; set; }
+
+        public bool IsSelected { get; set; }
     }
 
     /// <summary>

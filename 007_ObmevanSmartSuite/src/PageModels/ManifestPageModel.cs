@@ -51,7 +51,7 @@ namespace Obmevan.SmartSuite.PageModels
             Title = folder.Name;
             var folders = mapper.Map<IEnumerable<FolderModel>>(await _chemicalManager.GetChildsFolderModelById(folder.FolderId));
             var materials = mapper.Map<IEnumerable<MaterialModel>>(await _chemicalManager.GetMaterialsByFolderIdAsync(folder.FolderId));
-            ItemsList = folders.Cast<object>().Concat(materials).ToList();
+            ItemsList = folders.Select(f => f.Folder).Cast<object>().Concat(materials).ToList();
         }
     }
 }

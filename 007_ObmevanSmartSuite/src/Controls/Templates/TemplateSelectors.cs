@@ -1,4 +1,5 @@
 using Obmevan.SmartSuite.Controls.Cells;
+using Obmevan.SmartSuite.Core.Entities;
 using Obmevan.SmartSuite.Models;
 using Xamarin.Forms;
 
@@ -50,7 +51,7 @@ namespace Obmevan.SmartSuite.Controls.Templates
         private readonly DataTemplate _folder = new DataTemplate(typeof(SimpleFolderCell));
         private readonly DataTemplate _chemical = new DataTemplate(typeof(SimpleChemicalCell));
 
-        protected override DataTemplate OnSelectTemplate(object item, BindableObject container) => item is FolderModel ? _folder : _chemical;
+        protected override DataTemplate OnSelectTemplate(object item, BindableObject container) => item is Folder ? _folder : _chemical;
     }
 
     /// <summary>
