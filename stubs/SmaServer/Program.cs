@@ -1,5 +1,6 @@
-// Stands for the SMA web services (the JSON routes of 006's IServiceRefitClient that the 002 jobs call) and the
-// RFID web API (IRfidWebRefitClient.2): a small server on 127.0.0.1 serving the data of a seed file, kept in memory.
+// Stands for the SMA web services (the JSON routes of 006's IServiceRefitClient that BaseServiceClient calls, all but
+// GetContainers, GetQuarantineContainers and GetVendors) and the RFID web API (IRfidWebRefitClient.2): a small server on
+// 127.0.0.1 serving the data of a seed file, kept in memory.
 using System;
 using System.Collections.Generic;
 using System.Globalization;
@@ -85,6 +86,76 @@ namespace SmaServer
                 var key = L(c, "ContainerId").ToString(CultureInfo.InvariantCulture);
                 return (JsonArray)(d["History"][key] ??= new JsonArray());
             }
+            bool Keep(string key, JsonNode b)
+            {
+                if (b is not JsonObject)
+                    return false;
+                d[key] = b;
+                return true;
+            }
+            bool Sso(string domain) => A("Domains").FirstOrDefault(x => Eq(S(x, "Name"), domain))?["SsoEnabled"]?.GetValue<bool>() == true;
+            // The products of the list holding any of the asked barcodes, each with only those containers.
+            JsonArray ByBarcodes(string list, JsonNode b)
+            {
+                var asked = (b?["Barcodes"] as JsonArray ?? new JsonArray()).Select(x => S(x, null)).ToList();
+                return Arr(A(list).Select(p =>
+                {
+                    var copy = C(p);
+                    copy["Containers"] = Arr(((JsonArray)p["Containers"] ?? new JsonArray()).Where(c => asked.Contains(S(c, "Barcode"))).Select(C));
+                    return copy;
+                }).Where(p => p["Containers"].AsArray().Count > 0));
+            }
+            // One inventory item, as a 005 SisotError: 0 applied, 2 barcode already exists, 3 container, product or folder not
+            // found, 4 no barcode. Receive adds each container to the product (a new one when it has no id), Edit copies the
+            // sent container onto the stored one, RelocateEdit also moves it into its folder, Delete removes it.
+            int Apply(long action, JsonNode pm)
+            {
+                var sent = pm?["Containers"] as JsonArray;
+                if (sent == null || sent.Count == 0)
+                    return 3;
+                foreach (var c in sent)
+                {
+                    var x = Find(c);
+                    var folder = Folder(L(c, "FolderId"));
+                    if (action == 0)
+                    {
+                        var product = A("Products").FirstOrDefault(p => L(p, "ProductId") == L(pm, "ProductId"));
+                        if (string.IsNullOrEmpty(S(c, "Barcode")))
+                            return 4;
+                        if (x.C != null)
+                            return 2;
+                        if (folder == null || product == null && L(pm, "ProductId") != 0)
+                            return 3;
+                        if (product == null)
+                        {
+                            product = C(pm);
+                            product["ProductId"] = A("Products").Select(p => L(p, "ProductId")).DefaultIfEmpty().Max() + 1;
+                            product["Containers"] = new JsonArray();
+                            A("Products").Add(product);
+                        }
+                        var added = C(c);
+                        added["ContainerId"] = Containers().Select(y => L(y.C, "ContainerId")).DefaultIfEmpty().Max() + 1;
+                        added["FolderName"] = C(folder["Title"]);
+                        product["Containers"].AsArray().Add(added);
+                        continue;
+                    }
+                    if (x.C == null || action == 2 && folder == null)
+                        return 3;
+                    if (action == 3)
+                    {
+                        x.P["Containers"].AsArray().Remove(x.C);
+                        continue;
+                    }
+                    if (Containers().Any(y => y.C != x.C && S(y.C, "Barcode") == S(c, "Barcode")))
+                        return 2;
+                    foreach (var (key, value) in ((JsonObject)c).ToList())
+                        if (key != "ContainerId" && (action == 2 || key != "FolderId" && key != "FolderName"))
+                            x.C[key] = C(value);
+                    if (action == 2)
+                        x.C["FolderName"] = C(folder["Title"]);
+                }
+                return 0;
+            }
             long lastBarcode = Containers().Select(x => long.TryParse(S(x.C, "Barcode"), out var n) ? n : 0).DefaultIfEmpty().Max();
 
             void On(string method, string path, Func<HttpRequest, JsonNode, object> handler) =>
@@ -109,6 +180,18 @@ namespace SmaServer
                 var token = Guid.NewGuid().ToString("N");
                 tokens[token] = S(u, "Login");
                 return new { Code = 0, Message = token };
+            });
+            On("GET", "/AuthenticateService.svc/json/CanDomainAuthBySso", (r, b) => Sso(Q(r, "domainName")));
+            // Single sign-on: a user of a domain that allows it, whose SSO token is the one sent; Code 3 otherwise.
+            On("POST", "/AuthenticateService.svc/json/AuthenticateSso", (r, b) =>
+            {
+                var u = A("Users").FirstOrDefault(x => Sso(S(b, "Domain")) && Eq(S(x, "Domain"), S(b, "Domain")) && Eq(S(x, "Login"), S(b, "Username"))
+                    && S(x, "SsoToken") != null && S(x, "SsoToken") == S(b, "Token"));
+                if (u == null)
+                    return new { Code = 3, Message = "Single sign-on is not accepted for this user", Domain = S(b, "Domain"), Username = S(b, "Username"), Result = false };
+                var token = Guid.NewGuid().ToString("N");
+                tokens[token] = S(u, "Login");
+                return new { Code = 0, Message = token, Domain = S(u, "Domain"), Username = S(u, "Login"), Result = true };
             });
             On("GET", "/SisotService.svc/json/GetSynchronizationInfo", (r, b) =>
             {
@@ -137,22 +220,49 @@ namespace SmaServer
             On("GET", "/CommonService/json/Countries", (r, b) => A("Countries"));
             On("GET", "/CommonService/json/GetUserSettings", (r, b) => d["UserSettings"]);
             On("GET", "/CommonService/json/GetDomainSettings", (r, b) => d["DomainSettings"]);
+            // A save replaces the settings that the two routes above return.
+            On("POST", "/CommonService/json/SaveUserSettings", (r, b) => Keep("UserSettings", b));
+            On("POST", "/CommonService/json/SaveDomainSettings", (r, b) => Keep("DomainSettings", b));
             On("GET", "/SisotService.svc/json/GetAllProductsCatalogue", (r, b) => d["Catalogue"]);
             On("GET", "/SisotService.svc/json/GetRadiationNuclideInformation", (r, b) => A("Nuclides"));
             On("GET", "/UgdService.svc/json/GetGhsCodes", (r, b) => A("GhsCodes"));
+            // Ingredients whose name or synonym starts with the text, at most Count of them; hazard codes only when asked for.
+            On("POST", "/UgdService.svc/json/SearchIngredients", (r, b) => Arr(A("Ingredients")
+                .Where(i => Has(S(i, "Name"), S(b, "SearchValue"), false) || Has(S(i, "SynonymName"), S(b, "SearchValue"), false))
+                .Take(L(b, "Count") > 0 ? (int)L(b, "Count") : int.MaxValue).Select(i =>
+                {
+                    var hit = C(i);
+                    if (b?["IsGenerateHCodes"]?.GetValue<bool>() != true)
+                        hit["HCodes"] = null;
+                    return hit;
+                })));
+            // Each given field (UN, DGC, DGS1/DGS2 for the sub risks, PackingGroup, HazChem) must start the suggestion's; 1-based pages.
+            On("GET", "/UgdService.svc/json/SearchCredoSuggestions", (r, b) =>
+            {
+                var fields = new[] { ("UN", "UN"), ("DGC", "DGC"), ("DGS1", "SubRisk1"), ("DGS2", "SubRisk2"), ("PackingGroup", "PackingGroup"), ("HazChem", "HazChem") };
+                var hits = A("CredoSuggestions").Where(s => fields.All(f => Has(S(s, f.Item2), Q(r, f.Item1), false)));
+                return Paged(hits, (int)Num(Q(r, "PageSize")), (int)Num(Q(r, "PageNumber")));
+            });
+            On("GET", "/UgdService.svc/json/GetUgdByMaterialId", (r, b) =>
+                (object)A("Ugd").FirstOrDefault(u => L(u, "MaterialId") == Num(Q(r, "materialId"))) ?? Results.NotFound());
             // Pages are 1-based, products in id order.
             On("POST", "/SisotService.svc/json/GetContainersByPage", (r, b) => new JsonObject { ["Rows"] = Page(A("Products"), b) });
             On("POST", "/SisotService.svc/json/GetQuarantineContainersByPage", (r, b) => Page(A("QuarantineProducts"), b));
             On("GET", "/SisotService.svc/json/GetProductByCatNumberAutocomplete", (r, b) => Catalogue("CatalogueNumber", Q(r, "catNumber")));
             On("GET", "/SisotService.svc/json/GetProductByCatNameAutocomplete", (r, b) => Catalogue("CatalogueName", Q(r, "catName")));
+            On("POST", "/SisotService.svc/json/GetProductsByVendorBarcodeAutocomplete", (r, b) => new JsonObject
+            {
+                ["Rows"] = Arr(((JsonArray)d["Catalogue"]["Products"]).Where(p => S(p, "VendorBarcode")?.StartsWith(S(b, "VendorBarcode") ?? "", StringComparison.Ordinal) == true).Select(C))
+            });
+            On("POST", "/SisotService.svc/json/GetRegistredContainersByBarcodes", (r, b) => new JsonObject { ["Rows"] = ByBarcodes("Products", b) });
+            On("POST", "/SisotService.svc/json/GetQuarantineContainersByBarcodes", (r, b) => ByBarcodes("QuarantineProducts", b));
             // Each given field must match: anywhere in the text for a full search, else at its start.
             On("POST", "/SisotService.svc/json/SearchDocuments", (r, b) =>
             {
                 bool full = b["IsFull"]?.GetValue<bool>() == true;
                 var hits = A("Documents").Where(x => Has(S(x, "CatalogueName"), S(b, "DocumentName"), full)
                     && Has(S(x, "DocumentNumber"), S(b, "DocumentNo"), full) && Has(S(x, "CasNo"), S(b, "CASNo"), full));
-                int size = (int)L(b, "PageSize"), page = Math.Max(1, (int)L(b, "Page"));
-                return new JsonObject { ["Documents"] = Arr((size > 0 ? hits.Skip((page - 1) * size).Take(size) : hits).Select(C)) };
+                return new JsonObject { ["Documents"] = Paged(hits, (int)L(b, "PageSize"), (int)L(b, "Page")) };
             });
             On("POST", "/DocumentService.svc/json/GetVendorDocument", (r, b) =>
             {
@@ -182,6 +292,36 @@ namespace SmaServer
                 var photo = A("Photos").FirstOrDefault(p => L(p, "Id") == Num(Q(r, "photoId")));
                 return photo == null ? Results.NotFound() : Convert.FromBase64String(S(photo, "Content"));
             });
+            // The raw bodies of SaveAttachmentFile and SaveContainerPhoto are a 005 AttachmentFileRequest {FullPath, Data, ContainerId}
+            // as JSON. A file saved again under its path for the same container replaces the stored one and keeps its id.
+            On("POST", "/SisotService.svc/json/SaveAttachmentFile", (r, b) =>
+            {
+                var x = Containers().FirstOrDefault(y => L(y.C, "ContainerId") == L(b, "ContainerId"));
+                if (x.C == null || b["Data"] == null)
+                    return Results.NotFound();
+                var list = A("Attachments");
+                var old = list.FirstOrDefault(f => L(f, "ContainerId") == L(b, "ContainerId") && S(f, "FullPath") == S(b, "FullPath"));
+                var id = old == null ? NextId(list) : L(old, "Id");
+                list.Remove(old);
+                list.Add(new JsonObject { ["Id"] = id, ["ContainerId"] = C(b["ContainerId"]), ["FullPath"] = C(b["FullPath"]), ["Content"] = C(b["Data"]) });
+                return new JsonObject { ["FullPath"] = C(b["FullPath"]), ["DocumentId"] = id, ["IsFileUpdated"] = old != null, ["ProductId"] = C(x.P["ProductId"]) };
+            });
+            On("POST", "/SisotService.svc/json/SaveContainerPhoto", (r, b) =>
+            {
+                if (!Containers().Any(y => L(y.C, "ContainerId") == L(b, "ContainerId")) || b["Data"] == null)
+                    return false;
+                A("Photos").Add(new JsonObject
+                {
+                    ["Id"] = NextId(A("Photos")), ["ContainerId"] = C(b["ContainerId"]), ["FileName"] = Path.GetFileName(S(b, "FullPath")), ["Content"] = C(b["Data"])
+                });
+                return true;
+            });
+            // A document with a thumbnail is a container photo, one without an attachment file.
+            On("GET", "/SisotService.svc/json/DeleteAttachmentFile", (r, b) =>
+            {
+                var list = A(bool.TryParse(Q(r, "withThumb"), out var thumb) && thumb ? "Photos" : "Attachments");
+                return list.Remove(list.FirstOrDefault(f => L(f, "Id") == Num(Q(r, "documentId"))));
+            });
             On("GET", "/SisotService.svc/json/CheckBarcodeExist", (r, b) => Containers().Any(x => S(x.C, "Barcode") == Q(r, "barcode")));
             On("POST", "/SisotService.svc/json/GenerateBarcodeAutomatically", (r, b) =>
             {
@@ -205,6 +345,13 @@ namespace SmaServer
                     c["ContainerId"] = ++nextContainerId;
                 list.Add(product);
                 return L(product, "ProductId");
+            });
+            On("POST", "/SisotService.svc/json/ProcessInventory", (r, b) =>
+            {
+                var results = new JsonObject();
+                foreach (var item in b as JsonArray ?? new JsonArray())
+                    results[S(item, "Guid")] = Apply(L(item, "Action"), item["ProductModel"]);
+                return new JsonObject { ["Results"] = results };
             });
             On("GET", "/ReconciliationService.svc/json/IsFolderInStocktake", (r, b) => A("StocktakeFolders").Any(f => L(f, null) == Num(Q(r, "folderId"))));
             // The folder's own containers; quarantine ones start as Quarantine (3), the others as Pending (0).
@@ -292,6 +439,11 @@ namespace SmaServer
         private static JsonNode C(JsonNode n) => n?.DeepClone();
 
         private static JsonArray Arr(IEnumerable<JsonNode> items) => new JsonArray(items.ToArray());
+
+        private static JsonArray Paged(IEnumerable<JsonNode> hits, int size, int page) =>
+            Arr((size > 0 ? hits.Skip((Math.Max(1, page) - 1) * size).Take(size) : hits).Select(C));
+
+        private static long NextId(JsonArray list) => list.Select(f => L(f, "Id")).DefaultIfEmpty().Max() + 1;
 
         private static JsonArray Page(JsonArray list, JsonNode b)
         {

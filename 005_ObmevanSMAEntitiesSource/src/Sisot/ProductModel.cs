@@ -157,6 +157,7 @@ namespace Obmevan.SMA.Entities.Source.Sisot
     /// </summary>
     public class GetContainersRequest
     {
+        public List<string> Barcodes { get; set; }
     }
 
     /// <summary>
@@ -164,5 +165,9 @@ namespace Obmevan.SMA.Entities.Source.Sisot
     /// </summary>
     public class InventoryResult
     {
+        /// <summary>
+        /// The result of each item by its Guid: None when it was applied, else why not.
+        /// </summary>
+        public Dictionary<Guid, SisotError> Results { get; set; }
     }
 }
