@@ -1,6 +1,5 @@
-// Stands for the SMA web services (the JSON routes of 006's IServiceRefitClient that BaseServiceClient calls, all but
-// GetContainers, GetQuarantineContainers and GetVendors) and the RFID web API (IRfidWebRefitClient.2): a small server on
-// 127.0.0.1 serving the data of a seed file, kept in memory.
+// Stands for the SMA web services (the JSON routes of 006's IServiceRefitClient that BaseServiceClient calls) and the RFID
+// web API (IRfidWebRefitClient.2): a small server on 127.0.0.1 serving the data of a seed file, kept in memory.
 using System;
 using System.Collections.Generic;
 using System.Globalization;
@@ -273,6 +272,28 @@ namespace SmaServer
                     ["DocumentName"] = C(doc["CatalogueName"]), ["DocumentNumber"] = C(doc["DocumentNumber"]), ["CasNo"] = C(doc["CasNo"])
                 };
             });
+            // The products matching each given field, each with its matching containers (in the folder, or below it with IncludeChilds).
+            On("POST", "/SisotService.svc/json/GetContainers", (r, b) =>
+            {
+                bool InFolder(long at)
+                {
+                    for (; at != 0; at = b["IncludeChilds"]?.GetValue<bool>() == true ? L(Folder(at), "ParentId") : 0)
+                        if (at == L(b, "FolderId"))
+                            return true;
+                    return false;
+                }
+                var rows = A("Products").Where(p => (L(b, "MaterialId") == 0 || L(p, "MaterialId") == L(b, "MaterialId"))
+                    && Has(S(p, "MaterialName"), S(b, "MaterialName"), true) && Has(S(p, "CatalogueName"), S(b, "ContainerName"), true)).Select(p =>
+                {
+                    var copy = C(p);
+                    copy["Containers"] = Arr(((JsonArray)p["Containers"] ?? new JsonArray())
+                        .Where(c => (L(b, "FolderId") == 0 || InFolder(L(c, "FolderId"))) && Has(S(c, "Barcode"), S(b, "Barcode"), false)).Select(C));
+                    return copy;
+                }).Where(p => b["IncludeEmpty"]?.GetValue<bool>() == true || p["Containers"].AsArray().Count > 0);
+                return new JsonObject { ["Rows"] = Paged(rows, (int)L(b, "PageSize"), (int)L(b, "PageNumber")) };
+            });
+            On("GET", "/SisotService.svc/json/GetQuarantineContainers", (r, b) => A("QuarantineProducts"));
+            On("GET", "/SisotService.svc/json/GetVendors", (r, b) => new JsonObject { ["Vendors"] = C(d["Vendors"]) });
             On("GET", "/SisotService.svc/json/GetVendorsByName", (r, b) =>
                 new JsonObject { ["Vendors"] = Arr(A("Vendors").Where(v => Has(S(v, "VendorName"), Q(r, "vendorName"), true)).Select(C)) });
             // The history file: the container as stored, then what reconciliation did to it.

@@ -94,6 +94,18 @@ namespace Sma.Tests
             Assert.Empty((await Client.GetProductsByVendorBarcodeAutocompleteAsync(new ProductsByVendorBarcodeRequest { VendorBarcode = "12" })).Result.Rows);
         }
 
+        [Fact]
+        public async Task Containers_AreSearchedByFolderAndBelow_QuarantineAndVendorsListed()
+        {
+            var inLab = (await Client.GetProductsAsync(new SisotSearchRequest { FolderId = 2 })).Result;
+            var belowLab = (await Client.GetProductsAsync(new SisotSearchRequest { FolderId = 2, IncludeChilds = true, MaterialName = "eth" })).Result;
+
+            Assert.Equal(new[] { "100003" }, inLab.SelectMany(p => p.Containers).Select(c => c.Barcode));
+            Assert.Equal(new[] { "100003", "100004" }, belowLab.SelectMany(p => p.Containers).Select(c => c.Barcode));
+            Assert.Single((await Client.GetQuarantineProductsAsync()).Result);
+            Assert.Equal(3, (await Client.GetVendors()).Result.Vendors.Count);
+        }
+
         static Stream Upload(int containerId, string path, params byte[] data) =>
             new MemoryStream(Encoding.UTF8.GetBytes(JsonConvert.SerializeObject(new AttachmentFileRequest { ContainerId = containerId, FullPath = path, Data = data })));
 
