@@ -1,5 +1,6 @@
 // Stands for the Zebra RFID API3 binding's reader configuration: trigger mode, antenna power,
-// singulation, tag storage, batch mode and dynamic power optimisation, kept as set.
+// singulation, tag storage, batch mode and dynamic power optimisation, kept as set; the device status
+// asked for comes to the event listeners as status events.
 namespace Com.Zebra.Rfid.Api3
 {
     public enum ENUM_TRIGGER_MODE { RfidMode }
@@ -54,6 +55,10 @@ namespace Com.Zebra.Rfid.Api3
 
     public class Config : Java.Lang.Object
     {
+        private readonly RFIDReader _reader;
+
+        internal Config(RFIDReader reader) => _reader = reader;
+
         public ENUM_TRIGGER_MODE TriggerMode { get; private set; }
         public Antennas Antennas { get; } = new Antennas();
         public TagStorageSettings TagStorageSettings { get; } = new TagStorageSettings();
@@ -62,7 +67,12 @@ namespace Com.Zebra.Rfid.Api3
 
         public void SetTriggerMode(ENUM_TRIGGER_MODE mode, bool isRepeat) => TriggerMode = mode;
 
-        public DeviceStatus GetDeviceStatus(bool battery, bool power, bool temperature) => new DeviceStatus();
+        public DeviceStatus GetDeviceStatus(bool battery, bool power, bool temperature)
+        {
+            if (battery)
+                _reader.Events.RaiseStatus(new Events.StatusEventData(STATUS_EVENT_TYPE.BatteryEvent), true);
+            return new DeviceStatus();
+        }
 
         public void SetDefaultConfigurations(Antennas.AntennaRfConfig antennaRfConfig, Antennas.SingulationControl singulationControl, TagStorageSettings tagStorageSettings, bool bSaveToFlash, bool bResetToFactory)
         {

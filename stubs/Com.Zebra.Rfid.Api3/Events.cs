@@ -42,7 +42,10 @@ namespace Com.Zebra.Rfid.Api3
     {
         private readonly List<IRfidEventsListener> _listeners = new List<IRfidEventsListener>();
         private readonly HashSet<STATUS_EVENT_TYPE> _enabled = new HashSet<STATUS_EVENT_TYPE>();
+        private readonly RFIDReader _reader;
         private bool _tagRead;
+
+        internal Events(RFIDReader reader) => _reader = reader;
 
         public bool AttachTagDataWithReadEvent { get; private set; }
 
@@ -69,11 +72,13 @@ namespace Com.Zebra.Rfid.Api3
                     listener.EventReadNotify(new RfidReadEvents());
         }
 
-        internal void RaiseStatus(StatusEventData data)
+        /// <summary>A status that was asked for reaches the listeners whether or not its event type is switched on.</summary>
+        internal void RaiseStatus(StatusEventData data, bool requested = false)
         {
+            data.BatteryData.Level = _reader.BatteryLevel;
             bool enabled;
             lock (_enabled)
-                enabled = _enabled.Contains(data.StatusEventType);
+                enabled = requested || _enabled.Contains(data.StatusEventType);
             if (enabled)
                 foreach (var listener in Listeners())
                     listener.EventStatusNotify(new RfidStatusEvents(data));
@@ -105,7 +110,7 @@ namespace Com.Zebra.Rfid.Api3
             public class Battery : Java.Lang.Object
             {
                 public string Cause { get; internal set; }
-                public int Level { get; internal set; } = 100;
+                public int Level { get; internal set; }
                 public bool Charging { get; internal set; }
             }
         }

@@ -1,7 +1,10 @@
 // Stands for the Zebra RFID API3 binding's reader discovery and device: the readers this machine can
 // reach, each holding a field of tags (EPC, TID and user memory as hex) that it inventories, reads
-// and writes, with a trigger that can be pressed.
+// and writes, with a trigger that can be pressed and a battery; the attached handlers hear of each
+// reader that is switched on or off.
+using System;
 using System.Collections.Generic;
+using System.Collections.ObjectModel;
 using System.Linq;
 using Android.Content;
 
@@ -14,7 +17,7 @@ namespace Com.Zebra.Rfid.Api3
         private static readonly List<IRFIDReaderEventHandler> _handlers = new List<IRFIDReaderEventHandler>();
 
         /// <summary>The readers switched on and within reach of this machine.</summary>
-        public static IList<ReaderDevice> InRange { get; } = new List<ReaderDevice>();
+        public static IList<ReaderDevice> InRange { get; } = new InRangeList();
 
         public Readers(Context context, ENUM_TRANSPORT transport)
         {
@@ -25,6 +28,35 @@ namespace Com.Zebra.Rfid.Api3
         public static void Attach(IRFIDReaderEventHandler handler) { lock (_handlers) _handlers.Add(handler); }
 
         public static void Deattach(IRFIDReaderEventHandler handler) { lock (_handlers) _handlers.Remove(handler); }
+
+        private static void Notify(Action<IRFIDReaderEventHandler> call)
+        {
+            List<IRFIDReaderEventHandler> handlers;
+            lock (_handlers) handlers = _handlers.ToList();
+            handlers.ForEach(call);
+        }
+
+        private class InRangeList : Collection<ReaderDevice>
+        {
+            protected override void InsertItem(int index, ReaderDevice item)
+            {
+                base.InsertItem(index, item);
+                Notify(handler => handler.RFIDReaderAppeared(item));
+            }
+
+            protected override void RemoveItem(int index)
+            {
+                var item = this[index];
+                base.RemoveItem(index);
+                Notify(handler => handler.RFIDReaderDisappeared(item));
+            }
+
+            protected override void ClearItems()
+            {
+                while (Count > 0)
+                    RemoveItem(Count - 1);
+            }
+        }
 
         public interface IRFIDReaderEventHandler
         {
@@ -71,6 +103,8 @@ namespace Com.Zebra.Rfid.Api3
             HostName = hostName;
             ReaderCapabilities = new ReaderCapabilities(modelName);
             Actions = new Actions(this);
+            Config = new Config(this);
+            Events = new Events(this);
         }
 
         /// <summary>The tags the antenna reaches.</summary>
@@ -79,9 +113,12 @@ namespace Com.Zebra.Rfid.Api3
         public string HostName { get; }
         public bool IsConnected { get; private set; }
         public Actions Actions { get; }
-        public Config Config { get; } = new Config();
-        public Events Events { get; } = new Events();
+        public Config Config { get; }
+        public Events Events { get; }
         public ReaderCapabilities ReaderCapabilities { get; }
+
+        /// <summary>Battery charge in percent, carried by every status event.</summary>
+        public int BatteryLevel { get; set; } = 100;
 
         public void Connect() => IsConnected = true;
 

@@ -46,7 +46,22 @@ namespace TechnologySolutions.Rfid.AsciiProtocol
 
     public abstract class AsciiCommandExecutorBase : IAsciiSerialTransportConsumer
     {
-        public IAsciiSerialTransport Transport { get; set; }
+        IAsciiSerialTransport _transport;
+
+        public IAsciiSerialTransport Transport
+        {
+            get => _transport;
+            set
+            {
+                if (_transport != null)
+                    _transport.LinesReceived -= OnLinesReceived;
+                if ((_transport = value) != null)
+                    _transport.LinesReceived += OnLinesReceived;
+            }
+        }
+
+        /// <summary>The reader sent lines of its own accord (a switch press), outside any command's reply.</summary>
+        protected virtual void OnLinesReceived(object sender, EventArgs e) { }
 
         public void Send(string line) =>
             (Transport ?? throw new InvalidOperationException("No reader is connected")).WriteLine(line);
@@ -71,16 +86,31 @@ namespace TechnologySolutions.Rfid.AsciiProtocol
                     var lines = Transport?.ReadLines() ?? Array.Empty<string>();
                     if (lines.Count == 0)
                         break;
-                    for (var i = 0; i < lines.Count; i++)
-                    {
-                        var line = new AsciiResponseLine(lines[i]);
-                        var more = i < lines.Count - 1;
-                        ended |= line.Header == "OK" || line.Header == "ER";
-                        if (responder == null || !responder.ProcessReceivedLine(line, more))
-                            _responders.Any(r => r.ProcessReceivedLine(line, more));
-                    }
+                    ended |= Dispatch(lines, responder);
                 }
             }
+        }
+
+        protected override void OnLinesReceived(object sender, EventArgs e)
+        {
+            lock (_responders)
+                for (var lines = Transport?.ReadLines(); lines?.Count > 0; lines = Transport?.ReadLines())
+                    Dispatch(lines, null);
+        }
+
+        /// <summary>Hands each line to the responder, else to the added responders; true when a reply ended.</summary>
+        bool Dispatch(IReadOnlyList<string> lines, IAsciiCommandResponder responder)
+        {
+            var ended = false;
+            for (var i = 0; i < lines.Count; i++)
+            {
+                var line = new AsciiResponseLine(lines[i]);
+                var more = i < lines.Count - 1;
+                ended |= line.Header == "OK" || line.Header == "ER";
+                if (responder == null || !responder.ProcessReceivedLine(line, more))
+                    _responders.Any(r => r.ProcessReceivedLine(line, more));
+            }
+            return ended;
         }
     }
 

@@ -1,5 +1,6 @@
 // Stands for the ASCII protocol SDK's commands: each builds its command line and, as its own
-// responder, reads the reply the reader sends to it ("CS: <command line>" ... "OK:" or "ER: n").
+// responder, reads the reply the reader sends to it ("CS: <command line>" ... "OK:" or "ER: n");
+// and for its switch responder, which reads the switch presses the reader reports ("SW: state").
 using System;
 using System.Collections.Generic;
 using System.Linq;
@@ -231,5 +232,27 @@ namespace TechnologySolutions.Rfid.AsciiProtocol.Commands
 
         protected override IEnumerable<string> Parameters() =>
             base.Parameters().Concat(Parameter.Value("dd", Data, Data != null));
+    }
+
+    public enum SwitchState { Off, Single }
+
+    public class SwitchStateEventArgs : EventArgs
+    {
+        public SwitchStateEventArgs(SwitchState state) => State = state;
+
+        public SwitchState State { get; }
+    }
+
+    public class SwitchResponder : IAsciiCommandResponder
+    {
+        public event EventHandler<SwitchStateEventArgs> SwitchStateChanged;
+
+        public bool ProcessReceivedLine(IAsciiResponseLine line, bool moreLinesAvailable)
+        {
+            if (line.Header != "SW")
+                return false;
+            SwitchStateChanged?.Invoke(this, new SwitchStateEventArgs(line.Value == "off" ? SwitchState.Off : SwitchState.Single));
+            return true;
+        }
     }
 }

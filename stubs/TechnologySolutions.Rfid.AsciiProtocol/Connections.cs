@@ -15,6 +15,9 @@ namespace TechnologySolutions.Rfid.AsciiProtocol.Transports
 
         /// <summary>The next burst of reply lines; empty when nothing more was received.</summary>
         IReadOnlyList<string> ReadLines();
+
+        /// <summary>Raised when the reader sends lines of its own accord; they are read with ReadLines.</summary>
+        event EventHandler LinesReceived;
     }
 
     public interface IAsciiSerialTransportConsumer

@@ -1,6 +1,6 @@
 // Stands for a handheld UHF reader of the ASCII protocol family and the tags in its field: it
 // executes the command lines it is sent (abort, factory defaults, version, inventory, read, write)
-// against the tags and answers with reply lines.
+// against the tags and answers with reply lines, and reports presses of its switch.
 using System;
 using System.Collections.Generic;
 using System.Linq;
@@ -59,6 +59,18 @@ namespace TechnologySolutions.Rfid.AsciiProtocol.Transports.Connections
         {
             lock (_replies)
                 return _replies.Count > 0 ? _replies.Dequeue() : Array.Empty<string>();
+        }
+
+        public event EventHandler LinesReceived;
+
+        /// <summary>Presses or releases the switch; a connected reader reports "SW: single" or "SW: off".</summary>
+        public void Trigger(bool pressed)
+        {
+            if (LinesReceived == null)
+                return;
+            lock (_replies)
+                _replies.Enqueue(new[] { "SW: " + (pressed ? "single" : "off") });
+            LinesReceived(this, EventArgs.Empty);
         }
 
         /// <summary>

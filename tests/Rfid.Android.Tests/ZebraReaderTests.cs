@@ -1,4 +1,5 @@
 using System;
+using System.Collections.Generic;
 using System.Linq;
 using System.Threading.Tasks;
 using Com.Zebra.Rfid.Api3;
@@ -33,6 +34,35 @@ namespace Rfid.Android.Tests
             Assert.Equal(new[] { ("E28011606000020A1B2C3D01", "2222"), ("E28011606000020A1B2C3D02", "4444") }, read.Select(t => (t.Id, t.MemoryBankData)));
             reader.Write(read[1], new TagContent { Content = "ABCD0123" });
             Assert.Equal("ABCD0123", reader.Read(read[1].Id, MemoryDatabank.User, 0, 2).Content);
+        }
+
+        [Fact]
+        public async Task ConnectingReportsTheBatteryLevelOfTheDevice()
+        {
+            var device = new ReaderDevice("RFD40 5", "00:15:83:3A:0B:15", "RFD40") { RFIDReader = { BatteryLevel = 42 } };
+            Readers.InRange.Add(device);
+            ZebraReader.Init();
+            var status = new TaskCompletionSource<ReaderStatus>();
+            CrossZebraReader.Current.StatusEvent += (sender, e) => status.TrySetResult(e);
+
+            await CrossZebraReader.Current.ConnectReaderAsync(new ZebraDevice { Name = "RFD40 5" });
+
+            Assert.Equal(42, (await status.Task.WaitAsync(TimeSpan.FromSeconds(5))).BatteryInfo.Level);
+        }
+
+        [Fact]
+        public async Task SwitchingAReaderOnAndOffRaisesTheAppearanceEvent()
+        {
+            ZebraReader.Init();
+            var appearances = new List<bool>();
+            CrossZebraReader.Current.ReaderAppearanceEvent += (sender, appeared) => appearances.Add(appeared);
+            var device = new ReaderDevice("RFD40 6", "00:15:83:3A:0B:16", "RFD40");
+
+            Readers.InRange.Add(device);
+            Readers.InRange.Remove(device);
+            await Xamarin.Essentials.MainThread.InvokeOnMainThreadAsync(() => { });
+
+            Assert.Equal(new[] { true, false }, appearances);
         }
     }
 }

@@ -5,6 +5,7 @@ using System.Threading.Tasks;
 using RFID.IO.Zebra;
 using RFID.IO.Zebra.TechnologySolutionsLib;
 using TechnologySolutions.Rfid.AsciiProtocol.Transports.Connections;
+using Xamarin.Essentials;
 using Xunit;
 
 [assembly: CollectionBehavior(DisableTestParallelization = true)]
@@ -91,6 +92,42 @@ namespace Rfid.Tests
 
             Assert.Equal("CAFEBABE12345678", CrossZebraReader.Current.Read(EpcA, MemoryDatabank.User, 0, 4).Content);
             Assert.Equal("0000000000000000", other.User);
+        }
+
+        [Fact]
+        public async Task Trigger_press_reads_the_field_and_connection_changes_are_reported()
+        {
+            var reader = CrossZebraReader.Current;
+            var events = new List<string>();
+            var read = new TaskCompletionSource<string[]>();
+            reader.ReaderConnectionEvent += (s, connected) => events.Add("connected " + connected);
+            // As RfidManager does, a press starts an inventory.
+            reader.TriggerEvent += (s, pressed) =>
+            {
+                events.Add("pressed " + pressed);
+                if (pressed) reader.PerformInventory(MemoryDatabank.Epc, 0, 0);
+            };
+            reader.TagRead += (s, tags) => read.TrySetResult(tags.Select(t => t.Id).ToArray());
+            reader.EnableOrDisableScanner(true);
+            await ConnectAsync();
+
+            _device.Trigger(true);
+            Assert.Equal(new[] { EpcA }, await read.Task.WaitAsync(TimeSpan.FromSeconds(5)));
+            _device.Trigger(false);
+            reader.Disconnect();
+            await MainThread.InvokeOnMainThreadAsync(() => { });
+
+            Assert.Equal(new[] { "connected True", "pressed True", "pressed False", "connected False" }, events);
+        }
+
+        [Fact]
+        public async Task Two_word_write_lands_and_reads_back()
+        {
+            await ConnectAsync();
+
+            CrossZebraReader.Current.Write(EpcA, new TagContent { Content = "CAFE1234" });
+
+            Assert.Equal("CAFE123444556677", CrossZebraReader.Current.Read(EpcA, MemoryDatabank.User, 0, 4).Content);
         }
 
         [Theory]

@@ -59,6 +59,9 @@ namespace RFID.IO.Zebra.TechnologySolutionsLib
             _commander.AddSynchronousResponder();
             _commander.AddResponder(_transpondersMonitor);
             _commander.AddResponder(_barcodeMonitor);
+            var switchResponder = new SwitchResponder();
+            switchResponder.SwitchStateChanged += (sender, e) => TriggerEvent?.Invoke(this, e.State != SwitchState.Off);
+            _commander.AddResponder(switchResponder);
 
             // RSSI is requested so each reported tag carries a signal value for normalization.
             _inventoryConfigurator = new InventoryConfigurator(_commander, new InventoryConfiguration { IsRssiRequested = true });
@@ -178,7 +181,7 @@ namespace RFID.IO.Zebra.TechnologySolutionsLib
         /// Always writes to the User bank; password and block are not passed on.
         /// </summary>
         public void Write(string tagId, TagContent content, string password = null, bool block = false)
-            => _tagWriter.WriteTags(tagId, Databank.User, content.Content);
+            => _tagWriter.WriteTags(tagId, Databank.User, content.Content, wordCount: content.Content.Length / 4);
 
         #endregion
         
@@ -303,6 +306,8 @@ namespace RFID.IO.Zebra.TechnologySolutionsLib
 					}
                 }
             }
+
+            ReaderConnectionEvent?.Invoke(this, _readerConnectionManager.IsConnected);
         }
 
         private void UpdateFromVersion(VersionInformationCommand version)
