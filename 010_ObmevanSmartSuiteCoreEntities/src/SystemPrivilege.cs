@@ -14,6 +14,7 @@ namespace Obmevan.SmartSuite.Core.Entities
     public static class SystemPrivileges
     {
         public const int RaskAssessmentModification = 33;
+        public const int ManageFolders = 37;
         public const int EditAndRecalculateRiskAssessment = 101;
     }
 }

@@ -100,9 +100,10 @@ namespace SmartSuite.Tests
             Assert.Equal(isLoggedIn, restarted.IsLoggedIn && ApplicationSettings.RememberMe);
             Assert.Equal(isLoggedIn, restarted.UserHasAccessToAnyMode);
             Assert.Equal(isLoggedIn, ApplicationSettings.Token.Length > 0);
+            Assert.Equal(isLoggedIn, ApplicationSettings.IsManageFoldersAllowed);
 
             restarted.Logout();
-            Assert.False(restarted.IsLoggedIn || restarted.UserHasAccessToAnyMode);
+            Assert.False(restarted.IsLoggedIn || restarted.UserHasAccessToAnyMode || ApplicationSettings.IsManageFoldersAllowed);
         }
 
         [Fact]

@@ -83,6 +83,18 @@ namespace SmartSuite.Tests
         }
 
         [Fact]
+        public async Task DocumentUrl_IsBuiltForTheMiniAndErHomesAndTheRiskAssessmentSheet()
+        {
+            Obmevan.SmartSuite.BL.AppContext.Mode = Mode.Smart_Mini;
+
+            var mini = (await _chemicals.GetCorrectDocumentAsync(1003, 2, 1, 1, 2, false, true)).Item1;
+            var ra = (await _chemicals.GetCorrectDocumentAsync(1001, 2, 1, 1, 2, false, true, Mode.MaterialByMaterialIdWithSdsFormat)).Item1;
+
+            Assert.EndsWith("/DocumentService.svc/Download/7?cn=1&ln=1&msdsFormat=2", mini.ExternalUrl);
+            Assert.EndsWith("/DocumentService.svc/Download/1?cn=1&ln=1&msdsFormat=2", ra.ExternalUrl);
+        }
+
+        [Fact]
         public async Task SavedRiskAssessment_IsReadBackAfterTheNextSync()
         {
             await Synchronize();

@@ -682,7 +682,7 @@ namespace Obmevan.SmartSuite.PageModels
         {
             Logger.Trace("Select document button clicked");
 
-            if (BL.AppContext.Mode == Mode.V && item.IsPrivateVendorDocument)
+            if (BL.AppContext.Mode == Mode.SmartV && item.IsPrivateVendorDocument)
             {
                 await CoreMethods.DisplayAlert(CommonRes.Alert, SmartSuiteRes.IsPrivateVendorDocumentMessage, CommonRes.OK);
                 return;

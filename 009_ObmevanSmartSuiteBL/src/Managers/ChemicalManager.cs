@@ -228,6 +228,12 @@ namespace Obmevan.SmartSuite.BL.Managers
             // Any mode not listed leaves Result null, so the caller stores a null ExternalUrl.
             switch (mode)
             {
+                case Mode.Smart_Mini:
+                case Mode.Smart_Er:
+                case Mode.RiskAssessment:
+                case Mode.MaterialByMaterialIdWithSdsFormat:
+                    Result = URL1;
+                    break;
                 case Mode.BreakDown when mode == Mode.BreakDown:
 
                     MtT = "4";

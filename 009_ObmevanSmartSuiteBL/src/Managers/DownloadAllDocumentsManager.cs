@@ -745,19 +745,19 @@ namespace Obmevan.SmartSuite.BL.Managers
             switch (index)
             {
                 case 0:
-                    AppContext.Mode = Core.Enums.Mode.Emec;
+                    AppContext.Mode = Core.Enums.Mode.Routine;
                     break;
                 case 1:
-                    AppContext.Mode = Core.Enums.Mode.Fire;
+                    AppContext.Mode = Core.Enums.Mode.SmartV;
                     break;
                 case 2:
-                    AppContext.Mode = Core.Enums.Mode.Epa;
+                    AppContext.Mode = Core.Enums.Mode.RiskAssessment;
                     break;
                 case 3:
-                    AppContext.Mode = Core.Enums.Mode.Chemadvise;
+                    AppContext.Mode = Core.Enums.Mode.Smart_Mini;
                     break;
                 case 4:
-                    AppContext.Mode = Core.Enums.Mode.Dot;
+                    AppContext.Mode = Core.Enums.Mode.Smart_Er;
                     break;
                 default:
                     break;

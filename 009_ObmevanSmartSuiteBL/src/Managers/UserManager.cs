@@ -73,6 +73,7 @@ namespace Obmevan.SmartSuite.BL.Managers
             ApplicationSettings.UserName = string.Empty;
             ApplicationSettings.Token = string.Empty;
             ApplicationSettings.SystemPrivilegesList = new int[0];
+            ApplicationSettings.IsManageFoldersAllowed = false;
             ApplicationSettings.RememberMe = false;
         }
 
@@ -87,6 +88,7 @@ namespace Obmevan.SmartSuite.BL.Managers
             ApplicationSettings.UserName = userName;
             ApplicationSettings.Token = response.Token;
             ApplicationSettings.SystemPrivilegesList = response.Result?.User?.SystemPrivileges?.ToArray();
+            ApplicationSettings.IsManageFoldersAllowed = response.Result?.User?.SystemPrivileges?.Contains(SystemPrivileges.ManageFolders) == true;
             ApplicationSettings.RememberMe = rememberMe;
         }
     }
