@@ -138,7 +138,7 @@ namespace AndroidHost
             var root = Application.Current?.MainPage;
             if (root == null)
                 return "(no screen)\n";
-            foreach (var page in Pages(root).ToList())
+            foreach (var page in new[] { root }.Concat(root.Navigation.ModalStack).SelectMany(Pages).ToList())
                 page.IsPlatformEnabled = true;
             var chain = new List<Page>();
             var shown = root.Navigation.ModalStack.LastOrDefault() ?? root;
@@ -363,7 +363,7 @@ namespace AndroidHost
                 : page is FlyoutPage f ? new[] { f.Flyout, f.Detail }
                 : page is MultiPage<Page> multi ? multi.Children
                 : (IEnumerable<Page>)Array.Empty<Page>();
-            foreach (var child in children.Concat(page.Parent == null ? page.Navigation.ModalStack : Array.Empty<Page>()).Where(c => c != null))
+            foreach (var child in children.Where(c => c != null))
                 foreach (var p in Pages(child))
                     yield return p;
         }

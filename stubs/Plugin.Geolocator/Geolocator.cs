@@ -1,5 +1,6 @@
 // Stands for Plugin.Geolocator (device GPS and reverse geocoding). The stand-in device reports the
-// fix it is given (none by default) and reverse-geocodes against the places it is told about.
+// fix it is given, else the one of ESSENTIALS_LOCATION (through the Xamarin.Essentials stand-in), and
+// reverse-geocodes against the places it is told about.
 using System;
 using System.Collections.Generic;
 using System.Linq;
@@ -60,7 +61,7 @@ namespace Plugin.Geolocator
     {
         private const double SearchRadiusKm = 50;
 
-        /// <summary>The fix the device reports; null when it has none.</summary>
+        /// <summary>The fix the device reports; when null, the last known location of ESSENTIALS_LOCATION, if any.</summary>
         public Position CurrentPosition { get; set; }
 
         /// <summary>Places the reverse geocoder knows.</summary>
@@ -68,7 +69,9 @@ namespace Plugin.Geolocator
 
         public Task<Position> GetPositionAsync(TimeSpan? timeout = null)
         {
-            var fix = CurrentPosition ?? throw new GeolocationException("No position fix within " + (timeout ?? TimeSpan.Zero));
+            var last = Xamarin.Essentials.Geolocation.GetLastKnownLocationAsync().Result;
+            var fix = CurrentPosition ?? (last == null ? null : new Position(last.Latitude, last.Longitude))
+                ?? throw new GeolocationException("No position fix within " + (timeout ?? TimeSpan.Zero));
             return Task.FromResult(new Position(fix.Latitude, fix.Longitude));
         }
 

@@ -1,7 +1,9 @@
 // Stands for the renderer side of Xamarin.Forms.Platform.Android: the activity that loads the
 // application, Platform.GetRenderer and the renderer base classes the app's renderers derive from.
 using System;
+using System.Collections.Generic;
 using System.ComponentModel;
+using System.Linq;
 using System.Threading.Tasks;
 using Android.Content;
 using Android.Support.V4.Widget;
@@ -13,27 +15,71 @@ namespace Xamarin.Forms.Platform.Android
     public class FormsAppCompatActivity : AppCompatActivity
     {
         private Application _application;
+        private List<Page> _shown = new List<Page>();
 
-        /// <summary>Makes the app current, sends Start and shows its main page (Appearing), again whenever MainPage changes.</summary>
+        /// <summary>Makes the app current, sends Start and shows its main page; pages then appear and disappear as they come on and leave the screen.</summary>
         protected void LoadApplication(Application application)
         {
             _application = application;
             Xamarin.Forms.Application.Current = application;
-            application.PropertyChanged += OnApplicationPropertyChanged;
+            application.PropertyChanged += OnPropertyChanged;
+            application.ModalPushed += (s, e) => ShowPages();
+            application.ModalPopped += (s, e) => ShowPages();
             application.SendStart();
-            application.MainPage?.SendAppearing();
+            ShowPages();
         }
 
-        private void OnApplicationPropertyChanged(object sender, PropertyChangedEventArgs e)
+        private void OnPropertyChanged(object sender, PropertyChangedEventArgs e)
         {
-            if (e.PropertyName == nameof(Xamarin.Forms.Application.MainPage))
-                _application.MainPage?.SendAppearing();
+            if (e.PropertyName == nameof(Xamarin.Forms.Application.MainPage) || e.PropertyName == nameof(NavigationPage.CurrentPage)
+                || e.PropertyName == nameof(MasterDetailPage.Detail) || e.PropertyName == nameof(MasterDetailPage.Master))
+                ShowPages();
         }
 
-        /// <summary>Back goes to the app first; only when no page handles it does the activity finish.</summary>
+        /// <summary>
+        /// The top modal page (else the main page) is on screen with the pages it shows (a navigation
+        /// page's current page, a drawer's menu and detail); as page renderers do when they are taken
+        /// off and put on the window, pages that left get Disappearing and pages that came get Appearing.
+        /// </summary>
+        private void ShowPages()
+        {
+            var now = new List<Page>();
+            void Add(Page page)
+            {
+                if (page == null)
+                    return;
+                now.Add(page);
+                page.PropertyChanged -= OnPropertyChanged;
+                page.PropertyChanged += OnPropertyChanged;
+                if (page is NavigationPage navigation)
+                    Add(navigation.CurrentPage);
+                else if (page is MasterDetailPage drawer)
+                {
+                    Add(drawer.Master);
+                    Add(drawer.Detail);
+                }
+            }
+            Add(_application.MainPage?.Navigation.ModalStack.LastOrDefault() ?? _application.MainPage);
+            var gone = _shown.Except(now).Reverse().ToList();
+            var come = now.Except(_shown).ToList();
+            _shown = now;
+            gone.ForEach(p => p.SendDisappearing());
+            come.ForEach(p => p.SendAppearing());
+        }
+
+        /// <summary>
+        /// Back goes to the top modal page first (popped when it does not handle it), else to the main
+        /// page; only when no page handles it does the activity finish.
+        /// </summary>
         public override void OnBackPressed()
         {
-            if (_application?.MainPage == null || !_application.MainPage.SendBackButtonPressed())
+            var modal = _application?.MainPage?.Navigation.ModalStack.LastOrDefault();
+            if (modal != null)
+            {
+                if (!modal.SendBackButtonPressed())
+                    _application.MainPage.Navigation.PopModalAsync();
+            }
+            else if (_application?.MainPage == null || !_application.MainPage.SendBackButtonPressed())
                 base.OnBackPressed();
         }
     }

@@ -1,5 +1,6 @@
 // Stands for ZXing.Mobile.MobileBarcodeScanner of ZXing.Net.Mobile. This machine has no camera: the
-// picture the camera sees is an uncompressed 24- or 32-bit BMP file, decoded with ZXing.Net.
+// picture the camera sees is an uncompressed 24- or 32-bit BMP file (ZXING_CAMERA_IMAGE names it),
+// decoded with ZXing.Net.
 using System;
 using System.IO;
 using System.Threading.Tasks;
@@ -8,8 +9,8 @@ namespace ZXing.Mobile
 {
     public class MobileBarcodeScanner
     {
-        /// <summary>The BMP file standing for what the camera sees.</summary>
-        public static string CameraImagePath { get; set; }
+        /// <summary>The BMP file standing for what the camera sees; the setting ZXING_CAMERA_IMAGE by default.</summary>
+        public static string CameraImagePath { get; set; } = Environment.GetEnvironmentVariable("ZXING_CAMERA_IMAGE");
 
         public bool UseCustomOverlay { get; set; }
         public string FlashButtonText { get; set; }

@@ -48,7 +48,7 @@ namespace Obmevan.SmartSuite.Pages.Base
 		/// <returns></returns>
 		protected override bool OnBackButtonPressed()
 		{
-			if (this.Navigation.NavigationStack.Count > 1)
+			if (this.Navigation.NavigationStack.Count > 1 || this.Navigation.ModalStack.Count > 0)
 			{
 				return base.OnBackButtonPressed();
 			}
