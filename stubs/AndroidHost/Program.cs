@@ -1,10 +1,14 @@
 // Stands for Android on this machine: the launcher starts SplashActivity through the Mono.Android
-// stand-in, the screen is printed as text (title, visible labels, entries, buttons, list rows,
-// toolbar items, alerts) and typed lines stand for touch: type <field> <text>, tap <text>, back,
-// screen, quit.
+// stand-in, the screen is printed as text (title, visible labels, images by source name, entries,
+// search bars, pickers, sliders, buttons, list rows, maps, toolbar items, alerts, notifications) and
+// typed lines stand for touch: type <field> <text> (types into an entry or search bar and focuses it,
+// chooses a picker's item, sets a slider), enter (the keyboard's search key of the focused search
+// bar), tap <text> (tap <lat>,<lon> taps the map there), hold <text> (long-press: a row's menu),
+// back, screen, quit. A line that touches anything else first takes the focus from the field.
 using System;
 using System.Collections.Concurrent;
 using System.Collections.Generic;
+using System.Globalization;
 using System.IO;
 using System.Linq;
 using System.Runtime.ExceptionServices;
@@ -13,7 +17,10 @@ using System.Threading;
 using Android.App;
 using Android.Content;
 using Obmevan.SmartSuite.Android;
+using Plugin.Toasts;
+using Toasts.Forms.Plugin.Droid;
 using Xamarin.Forms;
+using Xamarin.Forms.GoogleMaps;
 using Xamarin.Forms.Internals;
 using Application = Xamarin.Forms.Application;
 
@@ -37,7 +44,13 @@ namespace AndroidHost
     {
         private readonly TextWriter _out;
         private readonly List<(string Text, Action Touch)> _targets = new List<(string, Action)>();
-        private readonly List<(string Name, Entry Entry)> _fields = new List<(string, Entry)>();
+        private readonly List<(string Name, VisualElement Field)> _fields = new List<(string, VisualElement)>();
+        private readonly List<(string Text, Cell Cell)> _rows = new List<(string, Cell)>();
+        private readonly Dictionary<string, int> _unnamed = new Dictionary<string, int>();
+        private VisualElement _focused;
+        private Cell _held;
+        private Map _map;
+        private int _notified;
         private AlertArguments _alert;
         private ActionSheetArguments _sheet;
         private readonly MainLooper _main = new MainLooper();
@@ -73,6 +86,11 @@ namespace AndroidHost
         private bool Execute(string verb, string rest)
         {
             Render();
+            var held = _held;
+            if (verb != "screen")
+                _held = null;
+            if (!new[] { "screen", "enter", "type", "quit" }.Contains(verb))
+                Focus(null);
             switch (verb)
             {
                 case "quit":
@@ -80,29 +98,74 @@ namespace AndroidHost
                 case "screen":
                     break;
                 case "back":
-                    if (!Answer(false, null))
+                    if (!Answer(false, null) && held == null)
                         Instrumentation.ResumedActivity?.OnBackPressed();
                     break;
                 case "tap":
-                    var touch = Find(rest);
+                    var touch = Find(_targets, rest) ?? MapTap(rest);
                     if (touch == null)
                         _out.WriteLine($"? nothing to tap named '{rest}'");
                     else
                         touch();
                     break;
+                case "hold":
+                    _held = Find(_rows, rest);
+                    if (_held?.ContextActions.Count == 0)
+                        _held = null;
+                    if (_held == null)
+                        _out.WriteLine($"? no row with a menu named '{rest}'");
+                    break;
+                case "enter":
+                    if (_focused is SearchBar bar)
+                        ((ISearchBarController)bar).OnSearchButtonPressed();
+                    else
+                        _out.WriteLine("? no search bar has the focus");
+                    break;
                 case "type":
                     var field = _fields.Where(f => rest.StartsWith(f.Name + " ", StringComparison.OrdinalIgnoreCase) || rest.Equals(f.Name, StringComparison.OrdinalIgnoreCase))
                         .OrderByDescending(f => f.Name.Length).FirstOrDefault();
-                    if (field.Entry == null)
-                        _out.WriteLine($"? no field for '{rest}'");
+                    Focus(field.Field as InputView);
+                    var value = field.Field == null ? null : rest.Substring(field.Name.Length).Trim();
+                    if (field.Field is InputView input)
+                        input.Text = value;
+                    else if (field.Field is Picker picker && picker.Items.FirstOrDefault(i => i.Equals(value, StringComparison.OrdinalIgnoreCase)) is string item)
+                        picker.SelectedIndex = picker.Items.IndexOf(item);
+                    else if (field.Field is Slider slider && double.TryParse(value, NumberStyles.Float, CultureInfo.InvariantCulture, out var number))
+                    {
+                        ((ISliderController)slider).SendDragStarted();
+                        slider.Value = number;
+                        ((ISliderController)slider).SendDragCompleted();
+                    }
                     else
-                        field.Entry.Text = rest.Substring(field.Name.Length).Trim();
+                        _out.WriteLine($"? no field for '{rest}'");
                     break;
                 default:
-                    _out.WriteLine("? commands: type <field> <text>, tap <text>, back, screen, quit");
+                    _out.WriteLine("? commands: type <field> <text>, enter, tap <text>, hold <text>, back, screen, quit");
                     break;
             }
             return true;
+        }
+
+        /// <summary>Moves the focus to the field (none: null), as a finger does; the field left gets Unfocused.</summary>
+        private void Focus(VisualElement field)
+        {
+            if (_focused == field)
+                return;
+            var left = _focused;
+            _focused = field;
+            left?.SetValueFromRenderer(VisualElement.IsFocusedPropertyKey, false);
+            field?.SetValueFromRenderer(VisualElement.IsFocusedPropertyKey, true);
+        }
+
+        /// <summary>A tap on the map shown at "latitude,longitude".</summary>
+        private Action MapTap(string at)
+        {
+            var parts = at.Split(new[] { ',', ' ' }, StringSplitOptions.RemoveEmptyEntries);
+            if (_map == null || parts.Length != 2 || !double.TryParse(parts[0], NumberStyles.Float, CultureInfo.InvariantCulture, out var latitude)
+                || !double.TryParse(parts[1], NumberStyles.Float, CultureInfo.InvariantCulture, out var longitude))
+                return null;
+            var map = _map;
+            return () => map.SendMapClicked(new Position(latitude, longitude));
         }
 
         /// <summary>Waits until the app's work is done and the screen stops changing, then prints it; false once the app has closed.</summary>
@@ -125,6 +188,7 @@ namespace AndroidHost
             }
             _out.Write(_main.Run(Render));
             _out.Flush();
+            _notified = Notifications.Count;
             return true;
         }
 
@@ -133,6 +197,9 @@ namespace AndroidHost
         {
             _targets.Clear();
             _fields.Clear();
+            _rows.Clear();
+            _unnamed.Clear();
+            _map = null;
             _busy = false;
             var text = new StringBuilder();
             var root = Application.Current?.MainPage;
@@ -155,13 +222,23 @@ namespace AndroidHost
             }
             text.AppendLine($"=== {chain.Select(p => p.Title).LastOrDefault(t => !string.IsNullOrEmpty(t)) ?? shown.GetType().Name} ===");
             Walk(shown, text, "  ");
-            foreach (var item in chain.SelectMany(p => p.ToolbarItems).Where(t => !string.IsNullOrEmpty(t.Text)))
-                Add(text, $"  [{item.Text}] (toolbar)", item.Text, () => ((IMenuItemController)item).Activate());
-            var drawer = chain.FirstOrDefault(p => p is MasterDetailPage || p is FlyoutPage);
+            // A row's long-press menu takes the toolbar's place, as Android's contextual action bar does.
+            foreach (var item in _held?.ContextActions ?? Enumerable.Empty<Xamarin.Forms.MenuItem>())
+                Add(text, $"  [{item.Text}] (menu)", item.Text, () => ((IMenuItemController)item).Activate());
+            foreach (var item in _held != null ? Enumerable.Empty<ToolbarItem>() : chain.SelectMany(p => p.ToolbarItems))
+            {
+                // An item with only an icon goes by the icon's name.
+                var name = !string.IsNullOrEmpty(item.Text) ? item.Text : (item.IconImageSource as FileImageSource)?.File;
+                if (!string.IsNullOrEmpty(name))
+                    Add(text, $"  [{name}] (toolbar{(item.IsEnabled ? "" : ", disabled")})", name, item.IsEnabled ? () => ((IMenuItemController)item).Activate() : (Action)null);
+            }
+            var drawer = _held != null ? null : chain.FirstOrDefault(p => p is MasterDetailPage || p is FlyoutPage);
             if (drawer is MasterDetailPage m)
                 Add(text, "  [Menu] (toolbar)", "Menu", () => m.IsPresented = !m.IsPresented);
             else if (drawer is FlyoutPage fp)
                 Add(text, "  [Menu] (toolbar)", "Menu", () => fp.IsPresented = !fp.IsPresented);
+            foreach (var note in Notifications.Skip(_notified))
+                text.AppendLine($"*** {note.Title}: {note.Description}");
             if (_alert != null || _sheet != null)
             {
                 // A dialog is modal: only its buttons take touches.
@@ -216,6 +293,27 @@ namespace AndroidHost
                     if (!string.IsNullOrEmpty(entry.AutomationId) && entry.AutomationId != name)
                         _fields.Add((entry.AutomationId, entry));
                     return;
+                case SearchBar search:
+                    Field(text, indent, Name(search.Placeholder, "search"), search, $"[{search.Text}]");
+                    return;
+                case Picker picker:
+                    Field(text, indent, Name(picker.Title, "picker"), picker,
+                        $"[{(picker.SelectedIndex >= 0 ? picker.Items[picker.SelectedIndex] : "")}] ({string.Join(" | ", picker.Items)})");
+                    return;
+                case Slider slider:
+                    Field(text, indent, Name(null, "slider"), slider, FormattableString.Invariant($"[{slider.Value:0.#}] ({slider.Minimum}..{slider.Maximum})"));
+                    return;
+                case Image image:
+                    if (image.Source is FileImageSource file && !string.IsNullOrEmpty(file.File))
+                        Add(text, $"{indent}[{file.File}]", file.File, Tapper(image));
+                    return;
+                case Map map:
+                    _map = map;
+                    var centre = map.VisibleRegion?.Center;
+                    text.AppendLine(FormattableString.Invariant($"{indent}(map{(centre is Position c ? $" at {c.Latitude:0.#####},{c.Longitude:0.#####}" : "")})"));
+                    foreach (var pin in map.Pins)
+                        text.AppendLine(FormattableString.Invariant($"{indent}  pin {pin.Position.Latitude:0.#####},{pin.Position.Longitude:0.#####}: {pin.Label} | {pin.Address}"));
+                    return;
                 case Button button:
                     Add(text, $"{indent}({button.Text})", button.Text, () => ((IButtonController)button).SendClicked());
                     return;
@@ -244,6 +342,7 @@ namespace AndroidHost
                             int gi = g, ii = i;
                             var row = Row(cell);
                             Add(text, $"{indent}- {row}", row, () => list.NotifyRowTapped(gi, ii, cell));
+                            _rows.Add((row, cell));
                         }
                     }
                     return;
@@ -271,6 +370,8 @@ namespace AndroidHost
                 texts.Add(label.Text ?? label.FormattedText?.ToString());
             else if (element is Button button)
                 texts.Add(button.Text);
+            else if (element is Image image && image.Source is FileImageSource file)
+                texts.Add($"[{file.File}]");
             foreach (var child in ((IElementController)element).LogicalChildren)
                 Texts(child, texts);
         }
@@ -291,10 +392,34 @@ namespace AndroidHost
                 _targets.Add((target.Trim(), touch));
         }
 
-        /// <summary>The first target with exactly this text (any case), else the first containing it.</summary>
-        private Action Find(string wanted) =>
-            _targets.FirstOrDefault(t => t.Text.Equals(wanted, StringComparison.OrdinalIgnoreCase)).Touch
-                ?? _targets.FirstOrDefault(t => t.Text.Contains(wanted, StringComparison.OrdinalIgnoreCase)).Touch;
+        /// <summary>A field without a placeholder or title goes by its kind, numbered from the second on the screen ("picker", "picker 2").</summary>
+        private string Name(string given, string kind)
+        {
+            if (!string.IsNullOrEmpty(given))
+                return given;
+            _unnamed[kind] = _unnamed.TryGetValue(kind, out var count) ? count + 1 : 1;
+            return _unnamed[kind] == 1 ? kind : $"{kind} {_unnamed[kind]}";
+        }
+
+        /// <summary>Prints a field with what it shows; it takes typing only while it and its parents are enabled.</summary>
+        private void Field(StringBuilder text, string indent, string name, VisualElement field, string shown)
+        {
+            var enabled = true;
+            for (Element e = field; e != null; e = e.Parent)
+                enabled &= !(e is VisualElement visual) || visual.IsEnabled;
+            text.AppendLine($"{indent}{name}: {shown}{(enabled ? "" : " (disabled)")}");
+            if (enabled)
+                _fields.Add((name, field));
+        }
+
+        /// <summary>The local notifications the app has sent, oldest first.</summary>
+        private static IReadOnlyList<INotificationOptions> Notifications =>
+            (DependencyService.Get<IToastNotificator>() as ToastNotification)?.Shown ?? (IReadOnlyList<INotificationOptions>)Array.Empty<INotificationOptions>();
+
+        /// <summary>The first with exactly this text (any case), else the first containing it.</summary>
+        private static T Find<T>(List<(string Text, T Item)> list, string wanted) where T : class =>
+            list.FirstOrDefault(t => t.Text.Equals(wanted, StringComparison.OrdinalIgnoreCase)).Item
+                ?? list.FirstOrDefault(t => t.Text.Contains(wanted, StringComparison.OrdinalIgnoreCase)).Item;
 
         /// <summary>
         /// Android's main thread: runs posted work in order and counts the async void work (commands,

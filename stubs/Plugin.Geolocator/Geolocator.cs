@@ -1,8 +1,9 @@
 // Stands for Plugin.Geolocator (device GPS and reverse geocoding). The stand-in device reports the
 // fix it is given, else the one of ESSENTIALS_LOCATION (through the Xamarin.Essentials stand-in), and
-// reverse-geocodes against the places it is told about.
+// reverse-geocodes against the places it is told about (GEOLOCATOR_PLACES, by default).
 using System;
 using System.Collections.Generic;
+using System.Globalization;
 using System.Linq;
 using System.Threading.Tasks;
 using Plugin.Geolocator.Abstractions;
@@ -64,8 +65,17 @@ namespace Plugin.Geolocator
         /// <summary>The fix the device reports; when null, the last known location of ESSENTIALS_LOCATION, if any.</summary>
         public Position CurrentPosition { get; set; }
 
-        /// <summary>Places the reverse geocoder knows.</summary>
-        public List<Address> KnownAddresses { get; } = new List<Address>();
+        /// <summary>Places the reverse geocoder knows: GEOLOCATOR_PLACES, "latitude,longitude,country,locality,street,number" a place, ';' between places.</summary>
+        public List<Address> KnownAddresses { get; } = (Environment.GetEnvironmentVariable("GEOLOCATOR_PLACES") ?? "")
+            .Split(';', StringSplitOptions.RemoveEmptyEntries).Select(place => place.Split(',')).Select(f => new Address
+            {
+                Latitude = double.Parse(f[0], CultureInfo.InvariantCulture),
+                Longitude = double.Parse(f[1], CultureInfo.InvariantCulture),
+                CountryName = f.ElementAtOrDefault(2),
+                Locality = f.ElementAtOrDefault(3),
+                Thoroughfare = f.ElementAtOrDefault(4),
+                SubThoroughfare = f.ElementAtOrDefault(5)
+            }).ToList();
 
         public Task<Position> GetPositionAsync(TimeSpan? timeout = null)
         {
