@@ -27,33 +27,6 @@ namespace SmartSuite.UI.Tests
     /// </summary>
     public class ScreenTests : UiApp
     {
-        private SSMasterDetailNavigationContainer Menu => (SSMasterDetailNavigationContainer)App.MainPage;
-
-        private BaseMasterPageMenuItem[] MenuRows => ((Grid)((MenuPage)Menu.Master).FindByName("ContentGrid")).Children.OfType<BaseMasterPageMenuItem>().ToArray();
-
-        private async Task LoginAsync(string user, string password)
-        {
-            var login = Model<LoginPageModel>();
-            login.UserCredentials = new UserCredentials { Domain = "demo", Username = user, Password = password };
-            login.LoginCommand.Execute(null);
-            await Until(() => App.MainPage is SSMasterDetailNavigationContainer || login.IsErrorMessageVisible);
-        }
-
-        /// <summary>Taps the menu row of the given page.</summary>
-        private void Select(string id)
-        {
-            var row = MenuRows.Single(x => ((MenuItem)x.BindingContext).Id == id);
-            row.ItemClicked(row, (MenuItem)row.BindingContext);
-        }
-
-        private async Task SyncAsync()
-        {
-            Select(SmartSuiteRes.MenuItemSync);
-            var sync = Model<SyncPageModel>();
-            sync.SyncCommand.Execute(null);
-            await Until(() => sync.LastSyncDate > DateTime.MinValue);
-        }
-
         [Theory]
         [InlineData("demo", "demo123", new[] { Mode.Smart_Sds, Mode.Smart_V, Mode.Smart_Mini, Mode.Smart_Cobra, Mode.Smart_Er })]
         [InlineData("viewer", "viewer123", new[] { Mode.Smart_Sds })]

@@ -1,10 +1,7 @@
-using System;
 using System.Collections.Generic;
 using System.Linq;
 using System.Threading.Tasks;
 using FreshMvvm;
-using Obmevan.SmartSuite;
-using Obmevan.SmartSuite.Controls.Items;
 using Obmevan.SmartSuite.Core.Enums;
 using Obmevan.SmartSuite.Core.Interfaces;
 using Obmevan.SmartSuite.Database;
@@ -12,13 +9,10 @@ using Obmevan.SmartSuite.Database.Interfaces;
 using Obmevan.SmartSuite.Models;
 using Obmevan.SmartSuite.PageModels;
 using Obmevan.SmartSuite.PageModels.Bases;
-using Obmevan.SmartSuite.PageModels.Login;
 using Obmevan.SmartSuite.PageModels.Settings;
 using Obmevan.SmartSuite.Pages;
 using Obmevan.SmartSuite.Resources;
-using Xamarin.Forms;
 using Xunit;
-using MenuItem = Obmevan.SmartSuite.MenuItem;
 
 namespace SmartSuite.UI.Tests
 {
@@ -27,25 +21,6 @@ namespace SmartSuite.UI.Tests
     /// </summary>
     public class SheetTests : UiApp
     {
-        private async Task DemoSyncedAsync()
-        {
-            var login = Model<LoginPageModel>();
-            login.UserCredentials = new UserCredentials { Domain = "demo", Username = "demo", Password = "demo123" };
-            login.LoginCommand.Execute(null);
-            await Until(() => App.MainPage is SSMasterDetailNavigationContainer);
-            Select(SmartSuiteRes.MenuItemSync);
-            var sync = Model<SyncPageModel>();
-            sync.SyncCommand.Execute(null);
-            await Until(() => sync.LastSyncDate > DateTime.MinValue);
-        }
-
-        private void Select(string id)
-        {
-            var row = ((Grid)((MenuPage)((SSMasterDetailNavigationContainer)App.MainPage).Master).FindByName("ContentGrid"))
-                .Children.OfType<BaseMasterPageMenuItem>().Single(x => ((MenuItem)x.BindingContext).Id == id);
-            row.ItemClicked(row, (MenuItem)row.BindingContext);
-        }
-
         /// <summary>Searches the own base from the home page and taps the one chemical found.</summary>
         private async Task OpenChemicalAsync(string name)
         {
@@ -67,7 +42,8 @@ namespace SmartSuite.UI.Tests
         [Fact]
         public void ClearStorage_RemovesTheSheetOpenedInSmartSds() => OnMainThread(async () =>
         {
-            await DemoSyncedAsync();
+            await LoginAsync("demo", "demo123");
+            await SyncAsync();
             Select(SmartSuiteRes.Smart_Sds);
             await OpenChemicalAsync("ethanol");
             await Until(() => (Top.BindingContext as ChemicalFoldersPageModel)?.FoldersList?.Count > 0);
@@ -89,7 +65,8 @@ namespace SmartSuite.UI.Tests
         [Fact]
         public void SmartVFilter_RefusesAPrivateVendorSheetAndOpensAPublicOne() => OnMainThread(async () =>
         {
-            await DemoSyncedAsync();
+            await LoginAsync("demo", "demo123");
+            await SyncAsync();
             Select(SmartSuiteRes.Smart_V);
             Model<SmartVPageModel>().OpenFoldersPageCommand.Execute(null);
             await Until(() => (Top.BindingContext as ChemicalsTreePageModel)?.ItemsList?.Count > 0);

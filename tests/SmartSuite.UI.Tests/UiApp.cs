@@ -11,13 +11,21 @@ using FreshMvvm;
 using IR.XF.Standard.Framework.Interfaces.Logger;
 using Microsoft.AspNetCore.Builder;
 using Obmevan.SmartSuite;
+using Obmevan.SmartSuite.Controls.Items;
 using Obmevan.SmartSuite.Core.Services;
 using Obmevan.SmartSuite.Database;
+using Obmevan.SmartSuite.Models;
+using Obmevan.SmartSuite.PageModels;
+using Obmevan.SmartSuite.PageModels.Login;
+using Obmevan.SmartSuite.PageModels.Settings;
+using Obmevan.SmartSuite.Pages;
+using Obmevan.SmartSuite.Resources;
 using Obmevan.SmartSuite.SL;
 using Plugin.Toasts;
 using SmartSuite.Tests;
 using Xamarin.Forms;
 using Xamarin.Forms.Internals;
+using MenuItem = Obmevan.SmartSuite.MenuItem;
 
 [assembly: Xunit.CollectionBehavior(DisableTestParallelization = true)]
 
@@ -71,6 +79,33 @@ namespace SmartSuite.UI.Tests
         }
 
         public T Model<T>() where T : class => Top.BindingContext as T;
+
+        protected SSMasterDetailNavigationContainer Menu => (SSMasterDetailNavigationContainer)App.MainPage;
+
+        protected BaseMasterPageMenuItem[] MenuRows => ((Grid)((MenuPage)Menu.Master).FindByName("ContentGrid")).Children.OfType<BaseMasterPageMenuItem>().ToArray();
+
+        protected async Task LoginAsync(string user, string password)
+        {
+            var login = Model<LoginPageModel>();
+            login.UserCredentials = new UserCredentials { Domain = "demo", Username = user, Password = password };
+            login.LoginCommand.Execute(null);
+            await Until(() => App.MainPage is SSMasterDetailNavigationContainer || login.IsErrorMessageVisible);
+        }
+
+        /// <summary>Taps the menu row of the given page.</summary>
+        protected void Select(string id)
+        {
+            var row = MenuRows.Single(x => ((MenuItem)x.BindingContext).Id == id);
+            row.ItemClicked(row, (MenuItem)row.BindingContext);
+        }
+
+        protected async Task SyncAsync()
+        {
+            Select(SmartSuiteRes.MenuItemSync);
+            var sync = Model<SyncPageModel>();
+            sync.SyncCommand.Execute(null);
+            await Until(() => sync.LastSyncDate > DateTime.MinValue);
+        }
 
         /// <summary>Waits until the condition holds, as a user waits for the screen.</summary>
         public async Task Until(Func<bool> condition)
