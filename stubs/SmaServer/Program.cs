@@ -93,16 +93,18 @@ namespace SmaServer
                 return true;
             }
             bool Sso(string domain) => A("Domains").FirstOrDefault(x => Eq(S(x, "Name"), domain))?["SsoEnabled"]?.GetValue<bool>() == true;
+            // A copy of the product with only the containers kept.
+            JsonNode Keeping(JsonNode p, Func<JsonNode, bool> keep)
+            {
+                var copy = C(p);
+                copy["Containers"] = Arr(((JsonArray)p["Containers"] ?? new JsonArray()).Where(keep).Select(C));
+                return copy;
+            }
             // The products of the list holding any of the asked barcodes, each with only those containers.
             JsonArray ByBarcodes(string list, JsonNode b)
             {
                 var asked = (b?["Barcodes"] as JsonArray ?? new JsonArray()).Select(x => S(x, null)).ToList();
-                return Arr(A(list).Select(p =>
-                {
-                    var copy = C(p);
-                    copy["Containers"] = Arr(((JsonArray)p["Containers"] ?? new JsonArray()).Where(c => asked.Contains(S(c, "Barcode"))).Select(C));
-                    return copy;
-                }).Where(p => p["Containers"].AsArray().Count > 0));
+                return Arr(A(list).Select(p => Keeping(p, c => asked.Contains(S(c, "Barcode")))).Where(p => p["Containers"].AsArray().Count > 0));
             }
             // One inventory item, as a 005 SisotError: 0 applied, 2 barcode already exists, 3 container, product or folder not
             // found, 4 no barcode. Receive adds each container to the product (a new one when it has no id), Edit copies the
@@ -283,13 +285,8 @@ namespace SmaServer
                     return false;
                 }
                 var rows = A("Products").Where(p => (L(b, "MaterialId") == 0 || L(p, "MaterialId") == L(b, "MaterialId"))
-                    && Has(S(p, "MaterialName"), S(b, "MaterialName"), true) && Has(S(p, "CatalogueName"), S(b, "ContainerName"), true)).Select(p =>
-                {
-                    var copy = C(p);
-                    copy["Containers"] = Arr(((JsonArray)p["Containers"] ?? new JsonArray())
-                        .Where(c => (L(b, "FolderId") == 0 || InFolder(L(c, "FolderId"))) && Has(S(c, "Barcode"), S(b, "Barcode"), false)).Select(C));
-                    return copy;
-                }).Where(p => b["IncludeEmpty"]?.GetValue<bool>() == true || p["Containers"].AsArray().Count > 0);
+                    && Has(S(p, "MaterialName"), S(b, "MaterialName"), true) && Has(S(p, "CatalogueName"), S(b, "ContainerName"), true))
+                    .Select(p => Keeping(p, c => (L(b, "FolderId") == 0 || InFolder(L(c, "FolderId"))) && Has(S(c, "Barcode"), S(b, "Barcode"), false))).Where(p => b["IncludeEmpty"]?.GetValue<bool>() == true || p["Containers"].AsArray().Count > 0);
                 return new JsonObject { ["Rows"] = Paged(rows, (int)L(b, "PageSize"), (int)L(b, "PageNumber")) };
             });
             On("GET", "/SisotService.svc/json/GetQuarantineContainers", (r, b) => A("QuarantineProducts"));
