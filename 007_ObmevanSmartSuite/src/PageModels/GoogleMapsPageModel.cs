@@ -139,7 +139,7 @@ namespace Obmevan.SmartSuite.PageModels
                 Longitude = _currentFolder.Longitude ?? 0;
                 Latitude = _currentFolder.Latitude ?? 0;
                 IsPinExist = IsLongitudeAndLatitudeInitialized();
-                IsPermissionsToEditGranted = _currentFolder.Permission == FolderPermissionEnum.Edit;
+                IsPermissionsToEditGranted = _currentFolder.Permission != FolderPermissionEnum.None;
                 IsRemovePinButtonVisible = IsPermissionsToEditGranted && _currentFolder?.Latitude != null &&
                                            _currentFolder?.Longitude != null && IsPinExist;
 
