@@ -1,5 +1,7 @@
 // Stands for IR.XF.Standard.Framework's SingleExecutionCommand: an async command that ignores
-// new executions while one runs (and for an optional delay after it ends).
+// new executions while one runs (and for an optional delay after it ends). It raises no
+// CanExecuteChanged: a bound MenuItem would otherwise write the disabled state back into its
+// page model's IsEnabled binding.
 using System;
 using System.Threading.Tasks;
 using System.Windows.Input;
@@ -18,7 +20,7 @@ namespace IR.XF.Standard.Framework.Helpers
             _delay = delay;
         }
 
-        public event EventHandler CanExecuteChanged;
+        public event EventHandler CanExecuteChanged { add { } remove { } }
 
         public static ICommand FromFunc(Func<Task> func, int delay = 0) => new SingleExecutionCommand(_ => func(), delay);
 
@@ -32,7 +34,7 @@ namespace IR.XF.Standard.Framework.Helpers
         {
             if (_isExecuting)
                 return;
-            SetExecuting(true);
+            _isExecuting = true;
             try
             {
                 await _func(parameter);
@@ -41,14 +43,8 @@ namespace IR.XF.Standard.Framework.Helpers
             }
             finally
             {
-                SetExecuting(false);
+                _isExecuting = false;
             }
-        }
-
-        private void SetExecuting(bool value)
-        {
-            _isExecuting = value;
-            CanExecuteChanged?.Invoke(this, EventArgs.Empty);
         }
     }
 }

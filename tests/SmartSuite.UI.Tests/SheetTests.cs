@@ -85,5 +85,22 @@ namespace SmartSuite.UI.Tests
             await PickSheetAsync();
             await Until(() => (Top.BindingContext as WebViewPageModel)?.DocumentPath != null);
         });
+
+        [Fact]
+        public void RiskAssessmentReport_OpensThePdfOfTheChemicalsAssessment() => OnMainThread(async () =>
+        {
+            await LoginAsync("demo", "demo123");
+            await SyncAsync();
+            Select(SmartSuiteRes.Smart_Cobra);
+            await OpenChemicalAsync("acetone");
+            await Until(() => (Top.BindingContext as ChemicalRiskAssessmentPageModel)?.RiskRating != null);
+            var item = Top.ToolbarItems.Single();
+            Assert.True(item.IsEnabled);
+
+            ((Xamarin.Forms.IMenuItemController)item).Activate();
+            await Until(() => (Top.BindingContext as WebViewPageModel)?.DocumentPath != null);
+
+            Assert.Contains("RA-0001", System.IO.File.ReadAllText(Model<WebViewPageModel>().DocumentPath));
+        });
     }
 }

@@ -58,13 +58,13 @@ namespace Obmevan.SmartSuite.Database.Schema.RiskAssessment
     public string PersonsAtRisk { get; set; }
 
     /// <summary>
-    /// Internal setters, so only this assembly can set these flags.
+    /// Public setters, so sqlite-net stores these flags at sync.
     /// </summary>
-    public bool HasGoldDataAvailable { get; internal set; }
+    public bool HasGoldDataAvailable { get; set; }
     
-    public bool HasUgdDataAvailable { get; internal set; }
+    public bool HasUgdDataAvailable { get; set; }
 
-    public bool HasVgdDataAvailable { get; internal set; }
+    public bool HasVgdDataAvailable { get; set; }
 
     public bool HasUgd { get; set; }
     public bool HasVgd { get; set; }
