@@ -18,8 +18,8 @@ using Xamarin.Forms;
 namespace Obmevan.SmartSuite.PageModels
 {
     /// <summary>
-    /// Places, saves or removes the location pin of one folder. Only edit permission shows the
-    /// remove button.
+    /// Places, saves or removes the location pin of one folder. Any permission but None lets the
+    /// user place a pin and shows the remove button.
     /// </summary>
     public class GoogleMapsPageModel : BasePageModel
     {
