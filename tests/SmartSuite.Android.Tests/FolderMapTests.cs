@@ -20,8 +20,7 @@ namespace SmartSuite.Android.Tests
             var device = (GeolocatorImplementation)CrossGeolocator.Current;
             device.CurrentPosition = new Position { Latitude = 48.13, Longitude = 11.57 };
             device.KnownAddresses.Add(new Address { Latitude = 48.1374, Longitude = 11.5755, CountryName = "Germany", Locality = "Munich", Thoroughfare = "Marienplatz", SubThoroughfare = "8" });
-            if (_app.Type("screen").Contains("Your account"))
-                _app.Type("type Your account demo", "type Your username demo", "type Your password demo123", "tap Log in", "tap Menu");
+            _app.LogInAsDemo();
 
             var screens = _app.Type("tap Synchronization", "tap Sync", "tap Menu", "tap SMART SDS", "tap Folders", "tap Workshop", "tap Paint Store",
                 "tap geo_targeting_icon", "tap 48.1372,11.5755", "tap save_gt_marker", "tap Yes");

@@ -12,8 +12,7 @@ namespace SmartSuite.Android.Tests
         [Fact]
         public void SdsSettings_ChosenAreSavedWhenThePageIsLeft_AndShownOnReopening()
         {
-            if (_app.Type("screen").Contains("Your account"))
-                _app.Type("type Your account demo", "type Your username demo", "type Your password demo123", "tap Log in", "tap Menu");
+            _app.LogInAsDemo();
 
             var screens = _app.Type("tap Synchronization", "tap Sync", "tap Menu", "tap Settings", "tap Document settings",
                 "tap Australia", "tap Canada", "tap English", "tap French", "back", "tap Document settings");

@@ -45,6 +45,13 @@ namespace SmartSuite.Android.Tests
             return Screen.ToString().Substring(start);
         }
 
+        /// <summary>Logs the demo user in and opens the menu, unless the app is already past the login page.</summary>
+        public void LogInAsDemo()
+        {
+            if (Type("screen").Contains("Your account"))
+                Type("type Your account demo", "type Your username demo", "type Your password demo123", "tap Log in", "tap Menu");
+        }
+
         public void Dispose() => _server.DisposeAsync().AsTask().Wait();
     }
 
