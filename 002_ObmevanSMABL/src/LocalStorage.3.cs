@@ -139,7 +139,7 @@ namespace Obmevan.SMA.BL
 
                 // Entries whose barcode no longer resolves to a product are dropped from the
                 // result rather than added empty.
-                if (productModel == null) continue;
+                if (productModel == null || productModel.Containers == null || !productModel.Containers.Any()) continue;
 
                 // A new container must not carry a container id, so the upload treats it as a new
                 // container rather than an existing one.
