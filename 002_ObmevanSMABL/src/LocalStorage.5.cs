@@ -150,7 +150,7 @@ namespace Obmevan.SMA.BL
                     // Only the first temp container with the same product in the requested folder
                     // is used. Any later containers for that product in that folder are ignored,
                     // so the result depends on the order GetTempContainers returns them.
-                    if (tempCont.ProductId == tempProduct.ProductId && tempCont.FolderId == folderId)
+                    if (tempProduct != null && tempCont.ProductId == tempProduct.ProductId && tempCont.FolderId == folderId)
                     {
                         sameTempContainer = tempCont;
                         break;
