@@ -227,6 +227,7 @@ namespace Obmevan.SMA.BL
                 }
             }
 
+            if (localContainer == null) return null;
             var quarantineProduct = _repository.GetQuarantineProductByProductId(localContainer.ProductId);
             return ConvertProductAndContainerToQuarantineProductModel(quarantineProduct, localContainer);
         }
