@@ -363,7 +363,7 @@ namespace Obmevan.SMA.BL
             // Compares the stored flag with whether a list was supplied at all. An empty but
             // non-null list still counts as supplied here, while below it sets the flag to false.
             var isStoreOutsiderChanged = item.IsThisItemStoreOutsideBarcodes !=
-                                         (updateInvetoryItemInfo.ListOfBarcodesFromTheSameProduct==null);
+                                         (updateInvetoryItemInfo.ListOfBarcodesFromTheSameProduct!=null);
 
 
             // Return early when nothing differs, so an unchanged scan does not write to the
