@@ -257,7 +257,7 @@ namespace Obmevan.SMA.BL.Managers
                 // it is handed back as unresolved instead of becoming a placeholder record.
                 if (dataFromVbds != null && dataFromVbds.Contains(barcode))
                     return false;
-                await CreateNewContainerProductPair(searchResult, actualInfo, quantity);
+                await CreateNewContainerProductPair(searchResult ?? new SearchUserInputResult { ScannedBarcode = barcode }, actualInfo, quantity);
             }
             
             return true;
@@ -365,7 +365,7 @@ namespace Obmevan.SMA.BL.Managers
             if (!string.IsNullOrEmpty(originalProduct?.LinkedDocumentName))
             {
                 newEmptyProduct.LinkedDocumentId = originalProduct.LinkedDocumentId;
-                newEmptyProduct.DocumentName = originalProduct.LinkedDocumentName;
+                newEmptyProduct.LinkedDocumentName = originalProduct.LinkedDocumentName;
             }
             if (!string.IsNullOrEmpty(originalProduct?.DocumentName))
             {
