@@ -216,9 +216,9 @@ namespace Obmevan.SMA.BL.Managers
                         DeviceName = _deviceNameTxt + ": ";
                     }
 
-                    // This flag is set to true even when the reader reports it is not connected
-                    // after the connect call; only an exception sets it to false here.
-                    IsRfidDeviceConnected = true;
+                    // This flag follows the connection state the reader reports after the
+                    // connect call; an exception also sets it to false here.
+                    IsRfidDeviceConnected = CrossZebraReader.Current.IsConnected;
                 }
                 catch (Exception ex)
                 {
