@@ -283,7 +283,7 @@ namespace Obmevan.SMA.BL.Managers
             if (!string.IsNullOrEmpty(existingPoductDB?.LinkedDocumentName))
             {
                 newEmptyProduct.LinkedDocumentId = existingPoductDB.LinkedDocumentId;
-                newEmptyProduct.DocumentName = existingPoductDB.LinkedDocumentName;
+                newEmptyProduct.LinkedDocumentName = existingPoductDB.LinkedDocumentName;
             }
             
             if (!string.IsNullOrEmpty(existingPoductDB?.DocumentName))
