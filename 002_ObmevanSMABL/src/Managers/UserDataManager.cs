@@ -93,8 +93,8 @@ namespace Obmevan.SMA.BL.Managers
 
             var listOfNodes = await LoadAllFoldersAsync();
             var listOfUsers = await LoadUsersLookupAsync();
-            // LoadAllOwnersByGolderId loops over the folder list without a null check. If the
-            // folder download failed, this call throws instead of returning a failed result.
+            // If the folder download failed, LoadAllOwnersByGolderId returns null and the sync
+            // fails at the null checks below.
             var listOfOwnersByFolderId = await LoadAllOwnersByGolderId(listOfNodes);
             var listOfCountries = await LoadAllCountriesAsync();
             var userSettings = await LoadUserSettingsAsync();
@@ -534,6 +534,9 @@ namespace Obmevan.SMA.BL.Managers
 
         private async Task<List<OwnersByFolder>> LoadAllOwnersByGolderId(List<Node> listOfNodes)
         {
+            if (listOfNodes == null)
+                return null;
+
             var folderIds = new List<int>();
             foreach (var node in listOfNodes)
             {
