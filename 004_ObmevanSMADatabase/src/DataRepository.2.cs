@@ -193,7 +193,7 @@ namespace Obmevan.SMA.Database
                 {
                     // The products are read into a list first, so the connection runs no other
                     // query while this loop issues a container query for each product.
-                    foreach (var product in _conn.Value.Table<QuarantineProduct>().Where(t => t.ProductIdFromServer == productId && (ApplicationSettings.UseUniqueBarcodes ? true : t.FolderId == folderId)).ToList())
+                    foreach (var product in _conn.Value.Table<QuarantineProduct>().Where(t => t.ProductIdFromServer == productId && (ApplicationSettings.UseUniqueBarcodes || t.FolderId == folderId)).ToList())
                     {
                         var containers = _conn.Value.Table<QuarantineContainer>().Where(t => t.ProductId == product.ProductId).ToList();
 
@@ -205,7 +205,7 @@ namespace Obmevan.SMA.Database
                 }
                 else
                 {
-                    foreach (var product in _conn.Value.Table<Product>().Where(t => t.ProductIdFromServer == productId && (ApplicationSettings.UseUniqueBarcodes ? true : t.FolderId == folderId)).ToList())
+                    foreach (var product in _conn.Value.Table<Product>().Where(t => t.ProductIdFromServer == productId && (ApplicationSettings.UseUniqueBarcodes || t.FolderId == folderId)).ToList())
                     {
                         var containers = _conn.Value.Table<Container>().Where(t => t.ProductId == product.ProductId).ToList();
 
