@@ -1,4 +1,5 @@
 using System;
+using System.Collections.Generic;
 using System.Linq;
 using Obmevan.SMA.Database.Helpers;
 using Obmevan.SMA.Database.Schema;
@@ -41,6 +42,7 @@ namespace Obmevan.SMA.Database
                     foreach (var product in listFromExistingOutsidersQuarantine)
                     {
                         var findTheSecondOutsider = true;
+                        var containersOfOwnRow = new List<QuarantineContainer>();
 
                         // Every product in the same folder is scanned to find a second product to
                         // merge with. A product's own barcode matches itself, so the first branch
@@ -51,17 +53,11 @@ namespace Obmevan.SMA.Database
 
                         if (productsInTheSameOutsider.Count > 0)
                         {
-                            // previousQuantity carries the quantity of the row matched by the
-                            // product's own barcode into a later match on barcodeToCompare. For
-                            // example, 3 units under the old barcode and 2 under the new one give
-                            // a merged product with quantity 5.
-                            var previousQuantity = 0;
-
                             foreach (var modifiedProduct in productsInTheSameOutsider)
                             {
                                 // This branch removes the old-barcode row and its containers
-                                // without inserting anything. The merge below relies on a later
-                                // row in the same folder matching barcodeToCompare.
+                                // without inserting anything; the containers are kept for the
+                                // merge or the replacement below.
                                 if (string.Equals(modifiedProduct.VendorBarcode, product.VendorBarcode))
                                 {
                                     var containersOfTheSecondOutsider = _conn.Value.Table<QuarantineContainer>()
@@ -76,7 +72,7 @@ namespace Obmevan.SMA.Database
                                     _conn.Value.Table<QuarantineProduct>()
                                         .Delete(x => x.ProductId == modifiedProduct.ProductId);
 
-                                    previousQuantity = modifiedProduct.Quantity;
+                                    containersOfOwnRow.AddRange(containersOfTheSecondOutsider);
 
                                     if (isRegShouldBeEdited)
                                     {
@@ -109,10 +105,12 @@ namespace Obmevan.SMA.Database
                                     _conn.Value.Table<QuarantineProduct>()
                                         .Delete(x => x.ProductId == modifiedProduct.ProductId);
 
-                                    // If no old-barcode row came before this one in the folder
-                                    // order, previousQuantity is still 0 and only this row's
-                                    // quantity is kept.
-                                    var newQuantities = modifiedProduct.Quantity + previousQuantity;
+                                    // The outsider's own quantity is added whatever the folder
+                                    // order, so 3 units under the old barcode and 2 under the new
+                                    // one give 5, and containers taken from old-barcode rows follow
+                                    // into the merged product.
+                                    var newQuantities = modifiedProduct.Quantity + product.Quantity;
+                                    containersOfTheSecondOutsider.AddRange(containersOfOwnRow);
 
                                     if (isRegShouldBeEdited)
                                     {
@@ -179,6 +177,7 @@ namespace Obmevan.SMA.Database
                             var containersOfProduct = _conn.Value.Table<QuarantineContainer>()
                                 .Where(t => t.ProductId == product.ProductId && t.FolderId == product.FolderId)
                                 .ToList();
+                            containersOfProduct.AddRange(containersOfOwnRow);
 
                             _conn.Value.Table<QuarantineProduct>()
                                 .Delete(x => x.ProductId == product.ProductId);
@@ -238,6 +237,7 @@ namespace Obmevan.SMA.Database
                     foreach (var product in listFromExistingOutsidersProduct)
                     {
                         var findTheSecondOutsider = true;
+                        var containersOfOwnRow = new List<Container>();
 
                         var productsInTheSameOutsider = _conn.Value.Table<Product>()
                             .Where(t => t.FolderId == product.FolderId)
@@ -245,8 +245,6 @@ namespace Obmevan.SMA.Database
 
                         if (productsInTheSameOutsider.Count > 0)
                         {
-                            var previousQuantity = 0;
-
                             foreach (var modifiedProduct in productsInTheSameOutsider)
                             {
                                 if (string.Equals(modifiedProduct.VendorBarcode, product.VendorBarcode))
@@ -261,7 +259,7 @@ namespace Obmevan.SMA.Database
                                     _conn.Value.Table<Product>()
                                         .Delete(x => x.ProductId == modifiedProduct.ProductId);
 
-                                    previousQuantity = modifiedProduct.Quantity;
+                                    containersOfOwnRow.AddRange(containersOfTheSecondOutsider);
 
                                     if (isRegShouldBeEdited)
                                     {
@@ -290,7 +288,8 @@ namespace Obmevan.SMA.Database
                                     _conn.Value.Table<Product>()
                                         .Delete(x => x.ProductId == modifiedProduct.ProductId);
 
-                                    var newQuantities = modifiedProduct.Quantity + previousQuantity;
+                                    var newQuantities = modifiedProduct.Quantity + product.Quantity;
+                                    containersOfTheSecondOutsider.AddRange(containersOfOwnRow);
 
                                     if (isRegShouldBeEdited)
                                     {
@@ -344,6 +343,7 @@ namespace Obmevan.SMA.Database
                             var containersOfProduct = _conn.Value.Table<Container>()
                                 .Where(t => t.ProductId == product.ProductId && t.FolderId == product.FolderId)
                                 .ToList();
+                            containersOfProduct.AddRange(containersOfOwnRow);
 
                             _conn.Value.Table<Product>().Delete(x => x.ProductId == product.ProductId);
 
