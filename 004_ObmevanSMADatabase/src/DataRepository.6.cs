@@ -214,19 +214,28 @@ namespace Obmevan.SMA.Database
                                                         && t.Barcode == initialBarcode);
                                     }
 
-                                    // Both the current product and the duplicate are removed. The
-                                    // recursive call then re-applies the edit, so one product
-                                    // carrying the new vendor barcode remains. The break stops the
-                                    // scan after the first merge.
+                                    // Both the current product and the duplicate are removed with
+                                    // their matched containers. The edited product and container
+                                    // are then inserted once, so one product carrying the new
+                                    // vendor barcode remains. The break stops the scan after the
+                                    // first merge.
                                     if (qualreadyExistingContainers.Count() > 0 || alreadyExistingContainers.Count() > 0)
                                     {
+                                        var duplicateQContainers = qualreadyExistingContainers.ToList();
+                                        var duplicateContainers = alreadyExistingContainers.ToList();
                                         _conn.Value.Table<Product>()
                                             .Delete(x => x.ProductId == product.ProductId);
                                         _conn.Value.Table<Product>()
                                             .Delete(x => x.ProductId == modifiedProduct.ProductId);
-                                        this.EditProductAndContainerOnDomainAction(productIdFromServer, editTempProduct,
-                                            editTempContainer, isUnregMadeReg, isRegMadeUnreg, initialVendorBarcode,
-                                            initialBarcode, true);
+                                        duplicateQContainers.ForEach(c => _conn.Value.Delete(c));
+                                        duplicateContainers.ForEach(c => _conn.Value.Delete(c));
+                                        qContainers.ForEach(c => _conn.Value.Delete(c));
+                                        containers.ForEach(c => _conn.Value.Delete(c));
+                                        editTempProduct.FolderId = product.FolderId;
+                                        _conn.Value.Insert(editTempProduct);
+                                        lastRowId = this.GetLastRowId();
+                                        editTempContainer.ProductId = lastRowId;
+                                        _conn.Value.Insert(editTempContainer);
                                         skipFirstStep = false;
                                         break;
                                     }
@@ -400,17 +409,25 @@ namespace Obmevan.SMA.Database
                                     }
 
                                     // Same merge as in the registered pass: both quarantine
-                                    // products are dropped and the edit is re-applied by
-                                    // recursion.
+                                    // products are dropped and the edit is inserted in their
+                                    // place.
                                     if (qualreadyExistingContainers.Count() > 0 || alreadyExistingContainers.Count() > 0)
                                     {
+                                        var duplicateQContainers = qualreadyExistingContainers.ToList();
+                                        var duplicateContainers = alreadyExistingContainers.ToList();
                                         _conn.Value.Table<QuarantineProduct>()
                                             .Delete(x => x.ProductId == product.ProductId);
                                         _conn.Value.Table<QuarantineProduct>()
                                             .Delete(x => x.ProductId == modifiedProduct.ProductId);
-                                        this.EditProductAndContainerOnDomainAction(productIdFromServer, editTempProduct,
-                                            editTempContainer, isUnregMadeReg, isRegMadeUnreg, initialVendorBarcode,
-                                            initialBarcode, true);
+                                        duplicateQContainers.ForEach(c => _conn.Value.Delete(c));
+                                        duplicateContainers.ForEach(c => _conn.Value.Delete(c));
+                                        qContainers.ForEach(c => _conn.Value.Delete(c));
+                                        containers.ForEach(c => _conn.Value.Delete(c));
+                                        editTempProduct.FolderId = product.FolderId;
+                                        _conn.Value.Insert(editTempProduct);
+                                        lastRowId = GetLastRowId();
+                                        editTempContainer.ProductId = lastRowId;
+                                        _conn.Value.Insert(editTempContainer);
                                         skipFirstStep = false;
                                         break;
                                     }
