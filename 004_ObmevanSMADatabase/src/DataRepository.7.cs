@@ -34,9 +34,9 @@ namespace Obmevan.SMA.Database
                 foreach (var constainer in containerList)
                 {
                     _conn.Value.Delete(constainer);
-                    // This is the same object on every pass, not a copy, so each insert reuses
-                    // editTempContainer with only ProductId reassigned.
-                    var item = editTempContainer;
+                    // The edited container takes the place of its own row; the other containers
+                    // are re-inserted with only ProductId reassigned.
+                    var item = constainer.ContainerId == editTempContainer.ContainerId ? editTempContainer : constainer;
                     item.ProductId = newProductId;
                     _conn.Value.Insert(item);
                 }
