@@ -396,10 +396,11 @@ namespace Obmevan.SMA.Database
             {
                 try
                 {
-                    // FirstOrDefault returns null for an unknown barcode, so the next line throws
-                    // NullReferenceException; it is logged and rethrown, so callers see the
-                    // exception rather than a null result.
+                    // FirstOrDefault returns null for an unknown barcode, and callers then get a
+                    // null result; other exceptions are logged and rethrown.
                     var quarantineproduct = _conn.Value.Table<QuarantineContainer>().FirstOrDefault(t => t.Barcode == barcode);
+                    if (quarantineproduct == null)
+                        return null;
                     var productId = quarantineproduct.ProductId;
                     return _conn.Value.Table<QuarantineProduct>().FirstOrDefault(t => t.ProductId == productId);
                 }
@@ -417,10 +418,11 @@ namespace Obmevan.SMA.Database
             {
                 try
                 {
-                    // As with the quarantine lookup, a barcode with no Container row makes the
-                    // next line throw, and the exception is logged and rethrown. A known barcode
-                    // whose product row is missing returns null instead.
+                    // As with the quarantine lookup, a barcode with no Container row returns
+                    // null. A known barcode whose product row is missing also returns null.
                     var product = _conn.Value.Table<Container>().FirstOrDefault(t => t.Barcode == barcode);
+                    if (product == null)
+                        return null;
                     var productId = product.ProductId;
                     return _conn.Value.Table<Product>().FirstOrDefault(t => t.ProductId == productId);
                 }
