@@ -34,6 +34,7 @@ namespace Obmevan.SMA.Entities.Source.Ugd
         public bool IsCanInput { get; set; }
 
         private string _selectedOption;
+        private int _applyVersion;
         
         public string SelectedOption
         {
@@ -98,6 +99,7 @@ namespace Obmevan.SMA.Entities.Source.Ugd
         /// </summary>
         public async void ApplyValue(string value)
         {
+            var version = ++_applyVersion;
             if (string.IsNullOrEmpty(value))
             {
                 // An empty CAS number means a free value left blank rather than not available.
@@ -125,7 +127,8 @@ namespace Obmevan.SMA.Entities.Source.Ugd
             // The short delay lets the option change settle before the value is set.
             SelectedOption = ValueChooseItem;
             await Task.Delay(200);
-            Value = value;
+            if (version == _applyVersion)
+                Value = value;
         }
     }
 }
