@@ -16,7 +16,7 @@ namespace Obmevan.SmartSuite.Controls
         /// platform's default font family.
         /// </summary>
         public static readonly BindableProperty FontFamilyProperty = BindableProperty.Create<FExtendedEditor, string>(p => p.FontFamily, Font.Default.FontFamily);
-        public static readonly BindableProperty PlaceHolderTextColorProperty = BindableProperty.Create<FExtendedEditor, Color>(p => p.TextColor, Color.Default);
+        public static readonly BindableProperty PlaceHolderTextColorProperty = BindableProperty.Create<FExtendedEditor, Color>(p => p.PlaceHolderTextColor, Color.Default);
         /// <summary>
         /// Registered by a name string, which must match the property name for bindings and styles.
         /// The default is -1.
