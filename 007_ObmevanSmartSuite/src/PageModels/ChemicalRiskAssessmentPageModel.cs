@@ -179,10 +179,9 @@ namespace Obmevan.SmartSuite.PageModels
             ChemicalName = raData.ChemicalName;
             Folder = await _chemicalManager.GetFolderById(raData.FolderId);
             _isUserCanChangeData = IsCanUserCanChangeRa(Folder, ApplicationSettings.SystemPrivilegesList);
-            // This call is not awaited. _initdata, _usedVgdOption and _usedCalculationType may
-            // still be unset when FillBarrels and the first calculation run, and FillBarrels does
-            // nothing while _initdata is null.
-            InitilizeCalculationManagerAsync();
+            // This call is awaited so that _initdata, _usedVgdOption and _usedCalculationType are
+            // set before FillBarrels and the first calculation run.
+            await InitilizeCalculationManagerAsync();
             // Get tasks
             _tasksList = await _raManager.GetRiskAssessmentTasks();
             
@@ -295,10 +294,10 @@ namespace Obmevan.SmartSuite.PageModels
 
         #region InitializeCalculationManagerAsync
         /// <summary>
-        /// async void, so callers cannot observe completion or exceptions. When domain info is
-        /// null, _usedVgdOption and _usedCalculationType keep their enum defaults.
+        /// When domain info is null, _usedVgdOption and _usedCalculationType keep their enum
+        /// defaults.
         /// </summary>
-        private async void InitilizeCalculationManagerAsync()
+        private async Task InitilizeCalculationManagerAsync()
         {
             var initData = await _raManager.GetRiskAssessmentInitData();
             if (initData != null)
@@ -399,11 +398,11 @@ namespace Obmevan.SmartSuite.PageModels
             _selectedRiskAssessmentData.PPEImagesIds = calculatedData.PPEImages;
             var state = GetStateOfMatter(_selectedRiskAssessmentData.PhysicalState);
             // A state other than liquid never has a boiling-point lock, so volatility is made
-            // editable again even while the screen is locked.
+            // editable again unless the screen or a task lock prevents it.
             if (state != StateOfMatter.Liquid)
             {
                 IsVolatilityLockByPhysicalState = false;
-                IsUserCanChangeVolatilityValue = true;
+                IsUserCanChangeVolatilityValue = !IsLock && !IsVolatilityLockByTaskExtraLogic;
             }
 
             if (_stateOfMatter.Equals(state))
@@ -520,9 +519,15 @@ namespace Obmevan.SmartSuite.PageModels
         {
             var settings = await _settingsManager.GetSdsSettingsAsync();
 
+            // MaterialId is checked here because the button is enabled only when MsdsId has a
+            // value, and that does not guarantee a MaterialId.
+            if (!_selectedRiskAssessmentData.MaterialId.HasValue)
+            {
+                await CoreMethods.DisplayAlert(CommonRes.Alert, SmartSuiteRes.NoDocument, CommonRes.OK);
+                return;
+            }
+
             ShowLoading("Downloading document...");
-            // MaterialId.Value throws when MaterialId is null. The button is enabled only when
-            // MsdsId has a value, and that does not guarantee a MaterialId.
             var docResult = await _chemicalManager.GetCorrectDocumentAsync(_selectedRiskAssessmentData.MaterialId.Value, _selectedRiskAssessmentData.FolderId, settings.Country.Id, settings.Language.Id, settings.MsdsFormat.Id, false, true, Mode.MaterialByMaterialIdWithSdsFormat);
             if (docResult.Item1 == null)
             {
