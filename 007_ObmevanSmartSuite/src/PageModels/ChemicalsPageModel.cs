@@ -137,6 +137,7 @@ namespace Obmevan.SmartSuite.PageModels
         /// </summary>
         int _pageNumber = 1;
         int _pageItemsCount = 100;
+        bool _isLoadingMore;
         #endregion
 
         public ChemicalsPageModel(IChemicalManager chemicalManager, ISettingsManager settingsManager, 
@@ -248,6 +249,7 @@ namespace Obmevan.SmartSuite.PageModels
                 // The search text is cleared before reloading so the reload fetches the unfiltered
                 // first page.
                 SearchValue = string.Empty;
+                _pageNumber = 1;
 
                 await Task.Run(() => Init());
             }
@@ -290,21 +292,43 @@ namespace Obmevan.SmartSuite.PageModels
 
         async Task ExecuteLoadMoreCommandAsync()
         {
-            // The page number is advanced before fetching, so GetMaterialsListCollections computes
-            // the offset of the next page.
-            _pageNumber++;
+            // A load that is still running is left to finish, so a page is not fetched twice.
+            if (_isLoadingMore)
+            {
+                return;
+            }
 
-            await Task.Run(AddMoreItems);
+            _isLoadingMore = true;
+            try
+            {
+                // The page number is advanced before fetching, so GetMaterialsListCollections
+                // computes the offset of the next page.
+                _pageNumber++;
+
+                await Task.Run(AddMoreItems);
+            }
+            finally
+            {
+                _isLoadingMore = false;
+            }
         }
 
 
-        async void AddMoreItems()
+        async Task AddMoreItems()
         {
+            var targetList = FilteredChemicalsList;
             var moreChemicalsList = await GetMaterialsListCollections();
 
             // Appends the next page to the existing collection instead of replacing it, so already
-            // loaded rows and scroll position stay.
-            Device.BeginInvokeOnMainThread(() => FilteredChemicalsList.AddRange(moreChemicalsList, NotifyCollectionChangedAction.Add));
+            // loaded rows and scroll position stay. A list that a new search replaced meanwhile
+            // gets nothing.
+            Device.BeginInvokeOnMainThread(() =>
+            {
+                if (ReferenceEquals(targetList, FilteredChemicalsList))
+                {
+                    targetList.AddRange(moreChemicalsList, NotifyCollectionChangedAction.Add);
+                }
+            });
         }
 
         async Task<IR.XF.Standard.Framework.Collections.ObservableRangeCollection<MaterialModel>> GetMaterialsListCollections()
