@@ -133,7 +133,7 @@ namespace Obmevan.SmartSuite.PageModels
                 {
                     // The returned risk assessment replaces the matching row's data in place,
                     // matched by TableId. If no row matches, it is ignored.
-                    var currentRAMaterialModel = ItemsList.Where(x => (x is MaterialModel ma && ma.RiskAssessmentData.TableId == newRiskAssessmentData.TableId)).FirstOrDefault();
+                    var currentRAMaterialModel = ItemsList.Where(x => (x is MaterialModel ma && ma.RiskAssessmentData != null && ma.RiskAssessmentData.TableId == newRiskAssessmentData.TableId)).FirstOrDefault();
 
                     if (currentRAMaterialModel != null)
                     {
@@ -257,7 +257,7 @@ namespace Obmevan.SmartSuite.PageModels
             // The download-all button needs a parent row, so it is hidden at the root level, and
             // it also needs internet access.
             IsDownloadAllDocumentsButtonVisible = 
-                (ItemsList[0] is ParentLevelModel) 
+                (ItemsList.Count > 0 && ItemsList[0] is ParentLevelModel) 
                 && Connectivity.NetworkAccess == NetworkAccess.Internet;
         }
         
@@ -539,12 +539,16 @@ namespace Obmevan.SmartSuite.PageModels
                     tempListOfFoldersLists[i].Add(tempFolder);
                 }
 
-                // After the stubs, materials from each visible child folder subtree are appended,
+                // After the stubs, materials from each child folder subtree of the target folder are appended,
                 // with one stub list per material. Item1 and Item2 stay index-aligned: the folder
                 // list at index n belongs to the material id at index n.
-                for (int i = 0; i < ItemsList.Count; i++)
+                var tempChildItems = specificFolderId > 0
+                    ? (await GetAllChildFolders(specificFolderId)).Cast<object>().ToList()
+                    : ItemsList.ToList();
+
+                for (int i = 0; i < tempChildItems.Count; i++)
                 {
-                    if (ItemsList[i] is FolderModel model)
+                    if (tempChildItems[i] is FolderModel model)
                     {
                         // Recursive local function: it adds the materials of folderId, then
                         // descends into each child folder. It performs one round of calls per
