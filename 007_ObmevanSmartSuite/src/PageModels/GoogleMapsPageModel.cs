@@ -198,7 +198,7 @@ namespace Obmevan.SmartSuite.PageModels
         
         /// <summary>
         /// Asks for confirmation first, then zeroes the coordinates locally and asks the server to
-        /// reset them. Returns false only when the user declines.
+        /// reset them. Returns false when the user declines or the server does not reset them.
         /// </summary>
         public async Task<bool> ExecuteClearPinsListCommand()
         {
@@ -208,16 +208,23 @@ namespace Obmevan.SmartSuite.PageModels
 
             ShowLoading(CommonRes.WaitPlease);
 
+            var previousLongitude = Longitude;
+            var previousLatitude = Latitude;
+
             Longitude = 0;
             Latitude = 0;
-
-            _currentFolder.Longitude = 0;
-            _currentFolder.Latitude = 0;
-            IsRemovePinButtonVisible = false;
 
             await SaveOrResetCoordinatesInCurrentFolder(true);
 
             HideLoading();
+
+            if (_currentFolder.Longitude != 0 || _currentFolder.Latitude != 0)
+            {
+                Longitude = previousLongitude;
+                Latitude = previousLatitude;
+
+                return false;
+            }
 
             return true;
         }
