@@ -147,8 +147,15 @@ namespace Obmevan.SmartSuite.PageModels.Settings
 		        var result = task.Result;
 		        var msdsSettings = result.Item2;
 
-                _countryLanguages = msdsSettings.Country.Languages;
-                _countryFormats = msdsSettings.MsdsFormats;
+		        if (msdsSettings == null)
+		        {
+		            Device.BeginInvokeOnMainThread(async () => await CoreMethods.DisplayAlert(CommonRes.Alert, result.Item1 ? CommonRes.CommonErrorMessage : result.Item3, CommonRes.OK));
+		        }
+		        else
+		        {
+		            _countryLanguages = msdsSettings.Country.Languages;
+		            _countryFormats = msdsSettings.MsdsFormats;
+		        }
 
                 UpdateMsdsSettings(settings);
             }
