@@ -147,6 +147,7 @@ namespace Obmevan.SmartSuite.Pages
 
                 // The flag is reset on both the success path and the catch path so that later taps
                 // are accepted again.
+                _bindedModel.HideLoading();
                 _isIdentificationOfLocationInProgress = false;
             }
             catch (Exception)
@@ -203,13 +204,13 @@ namespace Obmevan.SmartSuite.Pages
                 if (addressesList.Count > 4) _bindedModel.ShowLoadingForGoogleMaps();
 
                 var deltaLastTimeLatitude = Math.Abs(latitude - addressesList[0].Latitude);
-                var deltaLastTimeLongitude = Math.Abs(Math.Abs(longitude - addressesList[0].Longitude) - deltaLastTimeLatitude);
+                var deltaLastTimeLongitude = Math.Pow(longitude - addressesList[0].Longitude, 2) + Math.Pow(deltaLastTimeLatitude, 2);
                 var cordIndex = 0;
 
                 for (var i = 1; i < addressesList.Count; i++)
                 {
                     var deltaLongitude = Math.Abs(latitude - addressesList[i].Latitude);
-                    var deltaLatitude = Math.Abs(Math.Abs(longitude - addressesList[i].Longitude) - deltaLongitude);
+                    var deltaLatitude = Math.Pow(longitude - addressesList[i].Longitude, 2) + Math.Pow(deltaLongitude, 2);
 
                     if (deltaLatitude < deltaLastTimeLongitude)
                     {
