@@ -114,6 +114,8 @@ namespace Obmevan.SmartSuite.Android.Renderers
                     rootPage.CustomBackButtonAction.Invoke();
                     return;
                 }
+
+                navigationPage?.PopAsync();
             }
             else
             {
