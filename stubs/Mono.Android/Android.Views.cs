@@ -113,6 +113,7 @@ namespace Android.Webkit
     public class WebSettings : Java.Lang.Object
     {
         public bool AllowUniversalAccessFromFileURLs { get; set; }
+        public bool AllowFileAccessFromFileURLs { get; set; }
     }
 
     public class WebView : Views.View

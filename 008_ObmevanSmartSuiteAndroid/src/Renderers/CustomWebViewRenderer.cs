@@ -44,9 +44,10 @@ namespace Obmevan.SmartSuite.Android.Renderers
 			{
 				return;
 			}
-			Control.Settings.AllowUniversalAccessFromFileURLs = true;
+			Control.Settings.AllowUniversalAccessFromFileURLs = false;
 			Control.ClearCache(true);
 			var isDefault = tuple.Item2;
+			Control.Settings.AllowFileAccessFromFileURLs = isDefault;
 			var path = tuple.Item1;
 			if (path.Contains(".txt")  || path.Contains(".html"))
 			{
