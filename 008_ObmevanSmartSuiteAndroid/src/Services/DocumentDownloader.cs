@@ -139,11 +139,13 @@ namespace Obmevan.SmartSuite.Android.Services
         public async Task<Tuple<bool, string>> DownloadDocument(string url, string fileName, int indexOfGroup = 0)
         {
             _webClient = new WebClient();
-            _webClient.DownloadDataCompleted += (s, e) => OnDocumentDownloadCompleted(s, e, fileName, url);
+            Task completion = null;
+            _webClient.DownloadDataCompleted += (s, e) => completion = OnDocumentDownloadCompleted(s, e, fileName, url);
 
             try
             {
                 await _webClient.DownloadDataTaskAsync(new Uri(url));
+                if (completion != null) await completion;
                 return new Tuple<bool, string>(_documentBytes?.Length > 0, _documentFilePath);
             }
             catch (Exception e)
@@ -156,13 +158,13 @@ namespace Obmevan.SmartSuite.Android.Services
         public async Task SaveDocument(byte[] bytes)
         {
             _documentBytes = bytes;
-            CreateDocumentPath(_documentBytes);
+            await CreateDocumentPath(_documentBytes);
             System.IO.File.WriteAllBytes(_documentFilePath, _documentBytes);
             await Task.Delay(300);
             DocumentDownloaded?.Invoke(this, new Tuple<string, string,bool>(_documentFilePath, _documentFileName, true));
         }
 
-        private async void CreateDocumentPath(byte[] bytes)
+        private async Task CreateDocumentPath(byte[] bytes)
         {
             _documentPath = await StorageHelper.GetStoragePathAsync() + "/SmartSuiteDocs";
             var fileExtention = CheckFileExtensionByUrl(_externalUrl);
@@ -213,7 +215,7 @@ namespace Obmevan.SmartSuite.Android.Services
             }
         }
 
-        private async void OnDocumentDownloadCompleted(object sender, DownloadDataCompletedEventArgs e, string fileName, string externalLink)
+        private async Task OnDocumentDownloadCompleted(object sender, DownloadDataCompletedEventArgs e, string fileName, string externalLink)
         {
             var soloFileMode = string.IsNullOrWhiteSpace(fileName);
             try
@@ -244,7 +246,7 @@ namespace Obmevan.SmartSuite.Android.Services
                 }
                 else
                 {
-                    CreateDocumentPath(_documentBytes);
+                    await CreateDocumentPath(_documentBytes);
                     filePath = _documentFilePath;
                 }
 
