@@ -20,6 +20,8 @@ namespace Obmevan.SmartSuite.Android
     {
         static readonly string TAG = "X:" + typeof(SplashActivity).Name;
 
+        bool startupBegun;
+
         /// <summary>
         /// This overload takes a PersistableBundle and only runs for activities with a persistable
         /// mode. A normal launch goes through the single-argument OnCreate, so this log line may
@@ -35,7 +37,12 @@ namespace Obmevan.SmartSuite.Android
         protected override async void OnResume()
         {
             base.OnResume();
+            if (startupBegun)
+                return;
+            startupBegun = true;
             var result = await CheckStoragePermission();
+            if (!result)
+                startupBegun = false;
             // CheckStoragePermission returns false only when the request throws. A denied request
             // still returns true, so startup continues.
             if (result)
