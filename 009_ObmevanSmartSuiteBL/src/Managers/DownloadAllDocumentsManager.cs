@@ -155,7 +155,11 @@ namespace Obmevan.SmartSuite.BL.Managers
 
             _documentDownloader.InitializeWebClients(1);
 
-            await _documentDownloader.DownloadAllDocumentsByUrl(await GetAllUrlAndNames(foldersList, materialId, restrictedKey, true), indexOfGroup);
+            var urlsAndNames = await GetAllUrlAndNames(foldersList, materialId, restrictedKey, true);
+            if (urlsAndNames.Item1[0] != null)
+            {
+                await _documentDownloader.DownloadAllDocumentsByUrl(urlsAndNames, indexOfGroup);
+            }
         }
 
         /// <summary>
@@ -677,6 +681,12 @@ namespace Obmevan.SmartSuite.BL.Managers
             {
                 for (int j = 0; j < data.Item1.Length; j++)
                 {
+                    // Slots not filled stay null and hold nothing to download.
+                    if (data.Item1[j] == null)
+                    {
+                        continue;
+                    }
+
                     // Each document is sent as its own single-item request on the group's client.
                     await _documentDownloader.DownloadAllDocumentsByUrl(new Tuple<string[], string[]>(new string[] { data.Item1[j] }, new string[] { data.Item2[j] }), indexOfGroup);
                 }
