@@ -44,15 +44,15 @@ namespace Obmevan.SmartSuite.BL.Managers
             var result = await _serviceClient.GetCountriesListAsync(true);
             if (result.Status == GeneralResponseStatus.Success)
             {
-                // On a failed call countries keeps the cached value, which may be null, so the
-                // final OrderBy can throw.
+                // On a failed call countries keeps the cached value, which may be null, and an
+                // empty list is then returned.
                 countries = result.Result.OrderBy(i => i.Name).ToList();
                 // The unsorted service list is what gets cached; sorting is reapplied on every
                 // read.
                 await _localStorage.SaveCountriesAsync(result.Result);
             }
 
-            return countries.OrderBy(x => x.Name).ToList();
+            return countries?.OrderBy(x => x.Name).ToList() ?? new System.Collections.Generic.List<Country>();
         }
 
         public async Task<Tuple<bool, UserMsdsSettings, string>> GetCountrySettingsAsync(int countryId)
