@@ -118,9 +118,9 @@ namespace Obmevan.SmartSuite.BL.Managers
                 // Each page request adds one progress step on top of the two fixed requests.
                 _tasksCount += count;
 
-                // Page requests are limited to MaxParallelThreadsCount - 1 at a time, and all
-                // pages finish before the other two requests start.
-                getRiskAssessmentsTasks = await ReadRiskAssessments(getSynchInfo.Result, getSynchInfo.Result.MaxParallelThreadsCount - 1);
+                // Page requests are limited to MaxParallelThreadsCount - 1 at a time (at least one),
+                // and all pages finish before the other two requests start.
+                getRiskAssessmentsTasks = await ReadRiskAssessments(getSynchInfo.Result, Math.Max(1, getSynchInfo.Result.MaxParallelThreadsCount - 1));
             }
             // Each request counts toward progress once it ends, whether or not it succeeded.
             // Reading Result on a faulted task rethrows its exception.
@@ -190,6 +190,7 @@ namespace Obmevan.SmartSuite.BL.Managers
                 out var isErr);
             if (isErr)
             {
+                Finished?.Invoke(this, new SyncFinishedEventArgs(GetRiskAssessmentErrorCode));
                 return new SynchronizationResult(GetRiskAssessmentErrorCode, "Unable to read risk assessment data.");
             }
 
@@ -224,6 +225,7 @@ namespace Obmevan.SmartSuite.BL.Managers
                 });
                 _logger.Error(savingResult);
                 ProgressChanged?.Invoke(this, new SyncProgressChangedEventArgs(100, "Error writing sync data to database."));
+                Finished?.Invoke(this, new SyncFinishedEventArgs(SaveToDatabaseErrorCode));
 
                 return new SynchronizationResult(SaveToDatabaseErrorCode, "Error writing sync data to database.");
             }
