@@ -54,7 +54,7 @@ namespace Obmevan.SmartSuite.Core.Entities.RiskAssessment
                         Code = codeModel.Code,
                         Hazard = codeModel.Hazard,
                         SGroup = codeModel.SGroup,
-                        Type = codeModel.Text
+                        Type = codesInfo.CodeType
                     });
                 }
                 codes.Add(codesInfo.CodeType, codeData);
