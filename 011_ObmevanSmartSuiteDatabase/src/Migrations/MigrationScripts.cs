@@ -14,11 +14,6 @@ namespace Obmevan.SmartSuite.Database.Migrations
     public MigrationScripts(int currentDbVersion, SQLiteConnection connection)
     {
       _updates = new List<UpdateScript>();
-      // A database at version 1 gets no scripts, so any range query returns an empty list.
-      if (currentDbVersion == 1)
-      {
-        return;
-      }
       // All three Folder columns belong to version 4 and run together for any upgrade that crosses
       // 4.
       _updates.Add(MakeUpdateScript(4, "ALTER TABLE Folder ADD COLUMN Longitude INTEGER"));
