@@ -147,16 +147,16 @@ namespace Obmevan.SmartSuite.Database
 						foreach (var task in item.Tasks)
 						{
 							// Each task's ExtraLogic row is given the task's own Id before the
-							// cascading insert. A task whose ExtraLogic is null throws here, and a
-							// null item.Tasks does too.
-							task.ExtraLogic.TaskId = task.Id;
+							// cascading insert. A task whose ExtraLogic is null is skipped here,
+							// while a null item.Tasks still throws.
+							if (task.ExtraLogic != null)
+								task.ExtraLogic.TaskId = task.Id;
 						}
 					}
-				}
 
-				// This line runs even when list is null, because the null check above guards only
-				// the loop.
-				_conn.Value.InsertOrReplaceAllWithChildren(list, true);
+					// The cascading insert runs only when list is not null.
+					_conn.Value.InsertOrReplaceAllWithChildren(list, true);
+				}
 			}
 		}
 
@@ -372,8 +372,8 @@ namespace Obmevan.SmartSuite.Database
 						count, skip);
 
 				// MaterialId has already been filtered to non-null in the SQL. FolderId has not,
-				// so a row with a null FolderId throws on .Value.
-				retVals = result.Select(i => new RiskAssessmentData()
+				// so a row with a null FolderId is skipped here.
+				retVals = result.Where(i => i.FolderId.HasValue).Select(i => new RiskAssessmentData()
                 {
                     MaterialId = i.MaterialId.Value,
                     ChemicalName = i.ChemicalName,
