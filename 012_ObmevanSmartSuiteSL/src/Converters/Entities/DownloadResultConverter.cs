@@ -1,4 +1,5 @@
 using System;
+using System.Globalization;
 using System.Net.Http;
 using System.Threading;
 using System.Threading.Tasks;
@@ -30,10 +31,11 @@ namespace Obmevan.SmartSuite.SL.Converters.Entities
                     downloadResult.Info = JsonConvert.DeserializeObject<DownloadResultInfo>(stringData);
 
                     string latestVersion = await CrossLatestVersion.Current.GetLatestVersionNumber();
-                    double version = Convert.ToDouble(latestVersion ?? "0.0");
+                    string[] versionParts = (latestVersion ?? "0.0").Split('.');
+                    double version = Convert.ToDouble(versionParts.Length > 1 ? versionParts[0] + "." + versionParts[1] : versionParts[0], CultureInfo.InvariantCulture);
                     // The helper's result is scaled by 100 and rounded to an int, for example 1.25
                     // becomes 125.
-                    int appComputability = Convert.ToInt32(BELROREN.Common.Utils.VersionHelper.GetActualAppComputability(version.ToString()) * 100);
+                    int appComputability = Convert.ToInt32(BELROREN.Common.Utils.VersionHelper.GetActualAppComputability(version.ToString(CultureInfo.InvariantCulture)) * 100);
                     downloadResult.Info.AppComputability = appComputability;
                 }
                 else if (part.Headers.ContentDisposition.Name.Contains("file"))
