@@ -1,4 +1,5 @@
 using System;
+using System.Globalization;
 using System.Net.Http;
 using System.Threading;
 using System.Threading.Tasks;
@@ -31,11 +32,11 @@ namespace Obmevan.SmartSuite.SL.Converters.Entities
                     var info =  JsonConvert.DeserializeObject<DownloadResultInfo>(await part.ReadAsStringAsync());
 
                     string latestVersion = await CrossLatestVersion.Current.GetLatestVersionNumber();
-                    // A null store version becomes 0.0; a string such as "1.2.3" cannot be parsed
-                    // as a double and throws.
-                    double version = Convert.ToDouble(latestVersion ?? "0.0");
+                    // A null store version becomes 0.0; a string such as "1.2.3" is read as its
+                    // major and minor parts, 1.2.
+                    double version = Convert.ToDouble(MajorMinor(latestVersion ?? "0.0"), CultureInfo.InvariantCulture);
                     // Scales by 100 and rounds to an int, for example 2.5 becomes 250.
-                    int appComputability = Convert.ToInt32(BELROREN.Common.Utils.VersionHelper.GetActualAppComputability(version.ToString()) * 100);
+                    int appComputability = Convert.ToInt32(BELROREN.Common.Utils.VersionHelper.GetActualAppComputability(version.ToString(CultureInfo.InvariantCulture)) * 100);
                     info.AppComputability = appComputability;
 
                     downloadResult.Info = info;
@@ -47,6 +48,12 @@ namespace Obmevan.SmartSuite.SL.Converters.Entities
             }
 
             return downloadResult;
+        }
+
+        private static string MajorMinor(string versionText)
+        {
+            var parts = versionText.Split('.');
+            return parts.Length > 2 ? parts[0] + "." + parts[1] : versionText;
         }
     }
 }
