@@ -36,7 +36,8 @@ namespace RFID.IO.Zebra
 
         public void Dispose()
         {
-            DisconnectFromReader();
+            if (Current != null)
+                DisconnectFromReader();
             Zebra = null;
             Tsl = null;
             Current = null;
