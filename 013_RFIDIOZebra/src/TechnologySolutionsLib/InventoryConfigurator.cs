@@ -29,15 +29,9 @@ namespace RFID.IO.Zebra.TechnologySolutionsLib
 
             await Task.Run(() => 
             {
-                try
-                {
-                    // Exceptions are caught, so the returned task completes normally even when the
-                    // reader rejects the command.
-                    commander.ExecuteCommand(configuringCommand, null);
-                }
-                catch (System.Exception)
-                {
-                }
+                // Exceptions are not caught, so the returned task faults when the reader rejects
+                // the command.
+                commander.ExecuteCommand(configuringCommand, null);
             });
         }
 
