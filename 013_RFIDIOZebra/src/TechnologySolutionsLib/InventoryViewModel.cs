@@ -83,7 +83,7 @@ namespace RFID.IO.Zebra.TechnologySolutionsLib
         /// </summary>
         bool CanExecuteUpdate()
         {
-            return !this.isReaderConfiguring && this.isConfigurationModified;
+            return !this.IsReaderConfiguring && this.IsConfigurationModified;
         }
 
         /// <summary>
