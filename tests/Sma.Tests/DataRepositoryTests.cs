@@ -69,6 +69,38 @@ namespace Sma.Tests
             Assert.Equal(table == "quarantine", _repository.GetQuarantineContainerByBarcode(barcode) != null);
         }
 
+        [Theory]
+        [InlineData(false, new[] { "A1", "A2" })]
+        [InlineData(true, new[] { "A1", "A2", "B1" })]
+        public void OtherContainersOfAServerProduct_AreListedInTheFolderOrEverywhereWithUniqueBarcodes(bool unique, string[] expected)
+        {
+            ApplicationSettings.UseUniqueBarcodes = unique;
+            _repository.SaveServerProductsWithContainers(new Dictionary<Product, List<Container>>
+            {
+                [NewProduct(42, 1, "Acid")] = new List<Container> { NewContainer(1, "A1", 1), NewContainer(2, "A2", 1) },
+                [NewProduct(42, 2, "Acid")] = new List<Container> { NewContainer(3, "B1", 2) },
+                [NewProduct(43, 1, "Base")] = new List<Container> { NewContainer(4, "C1", 1) }
+            }, false);
+
+            Assert.Equal(expected, _repository.IsOtherContainersWithTheSameProductExist(42, 1, false).OrderBy(x => x));
+        }
+
+        [Fact]
+        public void EditOfAnUnsyncedProduct_ChangesTheEditedContainerAndKeepsTheOthers()
+        {
+            long productId = _repository.SaveTempProduct(new TempProduct { CatalogueName = "Draft" });
+            _repository.SaveTempContainer(new TempContainer { ContainerId = 1, ProductId = productId, Barcode = "T1", OwnerId = 1 });
+            _repository.SaveTempContainer(new TempContainer { ContainerId = 2, ProductId = productId, Barcode = "T2", OwnerId = 1 });
+            var edited = _repository.GetTempContainerByBarcode("T1");
+            edited.OwnerId = 2;
+
+            _repository.EditNotSynchedProductAndContainerOnDomain(productId, new TempProduct { ProductId = productId, CatalogueName = "Draft 2" }, edited);
+
+            var containers = _repository.GetTempContainers().OrderBy(x => x.Barcode).ToList();
+            Assert.Equal(new[] { ("T1", 2), ("T2", 1) }, containers.Select(x => (x.Barcode, x.OwnerId.GetValueOrDefault())));
+            Assert.All(containers, x => Assert.Equal("Draft 2", _repository.GetTempProductByProductId(x.ProductId).CatalogueName));
+        }
+
         [Fact]
         public void EditAfterSync_RewritesEachProductWithSameServerIdFromACopy()
         {
