@@ -1,5 +1,7 @@
 using System;
+using System.IO;
 using System.Linq;
+using System.Text.Json.Nodes;
 using System.Threading.Tasks;
 using Microsoft.AspNetCore.Builder;
 using Obmevan.SmartSuite.BL.Managers;
@@ -58,6 +60,19 @@ namespace SmartSuite.Tests
         }
 
         [Fact]
+        public async Task Synchronization_RunsWhenTheServerAllowsASingleThread()
+        {
+            var seed = JsonNode.Parse(File.ReadAllText(Path.Combine(AppContext.BaseDirectory, "seed.json")));
+            seed["Synchronization"]["MaxParallelThreadsCount"] = 1;
+            var seedPath = Path.Combine(Headless.Folder, "seed.json");
+            File.WriteAllText(seedPath, seed.ToJsonString());
+            await using var server = SmartSuiteServer.Program.Start("http://127.0.0.1:0", seedPath);
+            BaseServiceClient.BaseAddress = server.Urls.First();
+
+            await Synchronize();
+        }
+
+        [Fact]
         public async Task SettingsLists_AreCachedAndReadBackWithoutTheService()
         {
             var settings = new SettingsManager(_serviceClient, _localStorage);
@@ -106,14 +121,16 @@ namespace SmartSuite.Tests
             Assert.False(restarted.IsLoggedIn || restarted.UserHasAccessToAnyMode || ApplicationSettings.IsManageFoldersAllowed);
         }
 
-        [Fact]
-        public void DatabaseAtVersion3_IsMigratedToVersion4()
+        [Theory]
+        [InlineData(3)]
+        [InlineData(1)]
+        public void OlderDatabase_IsMigratedToVersion4(int version)
         {
             Headless.Init();
             using (var conn = new SQLiteConnection(TempSqlite.Path))
             {
                 conn.Execute("create table Folder (FolderId integer, ParentFolderId integer, Name varchar, IsSystemFolder integer, IsReadOnly integer, Permission integer)");
-                conn.Execute("pragma user_version = 3");
+                conn.Execute($"pragma user_version = {version}");
             }
             var storage = new SqliteStorage();
 
