@@ -102,6 +102,22 @@ namespace Sma.Tests
         }
 
         [Fact]
+        public void ChangeOfProduct_ReplacesTheCopyInAnotherFolderAndKeepsItsContainers()
+        {
+            var outsider = NewProduct(42, 2, "Old");
+            outsider.VendorBarcode = "V1";
+            _repository.SaveServerProductsWithContainers(new Dictionary<Product, List<Container>> { [outsider] = new List<Container> { NewContainer(1, "B", 2) } }, false);
+            var edited = NewProduct(42, 1, "New");
+            edited.VendorBarcode = "V2";
+
+            _repository.EditAllQuarantineProductsWithSameIdFromServerAfterChangeOfProduct(1, "V2", editedProduct: edited, previousProductId: 42);
+
+            var product = _repository.GetAllProducts().Single();
+            Assert.Equal(("New", 2), (product.CatalogueName, product.FolderId));
+            Assert.Equal(product.ProductId, _repository.GetContainerByBarcode("B").ProductId);
+        }
+
+        [Fact]
         public void EditAfterSync_RewritesEachProductWithSameServerIdFromACopy()
         {
             _repository.SaveServerProductsWithContainers(new Dictionary<Product, List<Container>>
