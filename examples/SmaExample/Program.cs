@@ -82,7 +82,7 @@ namespace SmaExample
         }
 
         /// <summary>
-        /// Starts the reader through 014's factories over a stand-in RFD40 holding two tags, one of
+        /// Starts the reader through RFID.IO.Zebra.Android's factories over a stand-in RFD40 holding two tags, one of
         /// them on a stored container, pulls the trigger and names the container of each tag read.
         /// </summary>
         static async Task ReadRfidAsync(LocalStorage storage, BaseServiceClient client)

@@ -1,4 +1,4 @@
-// Stands for IR.XF.Standard.Framework's object Clone extension (added for 002's sync down).
+// Stands for IR.XF.Standard.Framework's object Clone extension (added for Obmevan.SMA.BL's sync down).
 using System.Reflection;
 
 namespace IR.XF.Standard.Framework.Utils

@@ -1,4 +1,4 @@
-// Stands for the SMA web services (the JSON routes of 006's IServiceRefitClient that BaseServiceClient calls) and the RFID
+// Stands for the SMA web services (the JSON routes of Obmevan.SMA.Services's IServiceRefitClient that BaseServiceClient calls) and the RFID
 // web API (IRfidWebRefitClient.2): a small server on 127.0.0.1 serving the data of a seed file, kept in memory.
 using System;
 using System.Collections.Generic;
@@ -106,7 +106,7 @@ namespace SmaServer
                 var asked = (b?["Barcodes"] as JsonArray ?? new JsonArray()).Select(x => S(x, null)).ToList();
                 return Arr(A(list).Select(p => Keeping(p, c => asked.Contains(S(c, "Barcode")))).Where(p => p["Containers"].AsArray().Count > 0));
             }
-            // One inventory item, as a 005 SisotError: 0 applied, 2 barcode already exists, 3 container, product or folder not
+            // One inventory item, as an Obmevan.SMA.Entities.Source SisotError: 0 applied, 2 barcode already exists, 3 container, product or folder not
             // found, 4 no barcode. Receive adds each container to the product (a new one when it has no id), Edit copies the
             // sent container onto the stored one, RelocateEdit also moves it into its folder, Delete removes it.
             int Apply(long action, JsonNode pm)
@@ -310,7 +310,7 @@ namespace SmaServer
                 var photo = A("Photos").FirstOrDefault(p => L(p, "Id") == Num(Q(r, "photoId")));
                 return photo == null ? Results.NotFound() : Convert.FromBase64String(S(photo, "Content"));
             });
-            // The raw bodies of SaveAttachmentFile and SaveContainerPhoto are a 005 AttachmentFileRequest {FullPath, Data, ContainerId}
+            // The raw bodies of SaveAttachmentFile and SaveContainerPhoto are an Obmevan.SMA.Entities.Source AttachmentFileRequest {FullPath, Data, ContainerId}
             // as JSON. A file saved again under its path for the same container replaces the stored one and keeps its id.
             On("POST", "/SisotService.svc/json/SaveAttachmentFile", (r, b) =>
             {

@@ -1,4 +1,4 @@
-// Stands for the SmartSuite web service that 012's Refit client (IServiceRefitClient) calls: the same
+// Stands for the SmartSuite web service that Obmevan.SmartSuite.SL's Refit client (IServiceRefitClient) calls: the same
 // WCF-style JSON routes on 127.0.0.1, answered from the users, folders, materials, documents and risk
 // assessments of seed.json. Saves, geotags and sign-ins live in memory for the life of the process.
 using System;

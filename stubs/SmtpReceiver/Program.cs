@@ -1,4 +1,4 @@
-// Stands for the mail server SendLogService (008) sends logs through: an SMTP receiver on 127.0.0.1
+// Stands for the mail server SendLogService (Obmevan.SmartSuite.Android) sends logs through: an SMTP receiver on 127.0.0.1
 // that hands the protocol to the SmtpServer package and keeps each received message as an .eml file.
 using System;
 using System.Buffers;

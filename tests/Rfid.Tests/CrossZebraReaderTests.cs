@@ -23,7 +23,7 @@ namespace Rfid.Tests
             StandInReader.InRange.Clear();
             StandInReader.InRange.Add(_device);
             _device.Field.Add(_tagA);
-            // The Zebra kit (014) needs Android, so its slot gets the TSL reader as well.
+            // The Zebra kit (RFID.IO.Zebra.Android) needs Android, so its slot gets the TSL reader as well.
             CrossZebraReader.SetTslReader(() => new TslReader());
             CrossZebraReader.SetZebraReader(() => new TslReader());
             CrossZebraReader.Start();

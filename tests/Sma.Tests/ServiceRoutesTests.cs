@@ -19,7 +19,7 @@ using Xunit;
 namespace Sma.Tests
 {
     /// <summary>
-    /// The BaseServiceClient calls that no 002 job makes, against the started server.
+    /// The BaseServiceClient calls that no Obmevan.SMA.BL job makes, against the started server.
     /// </summary>
     public class ServiceRoutesTests : SmaJobs
     {

@@ -18,7 +18,7 @@ using Xamarin.Forms;
 namespace Sma.Tests
 {
     /// <summary>
-    /// The caller's part for the 002 jobs: a fresh SQLite file, the SMA server started on a free
+    /// The caller's part for the Obmevan.SMA.BL jobs: a fresh SQLite file, the SMA server started on a free
     /// loopback port and named in the settings, the analytics sender registered, and the managers.
     /// </summary>
     public abstract class SmaJobs : IAsyncDisposable

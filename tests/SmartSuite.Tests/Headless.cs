@@ -45,7 +45,7 @@ namespace SmartSuite.Tests
             DependencyService.Register<IFilesStorageService, TempLogFiles>();
             DependencyService.RegisterSingleton<ILogManager>(new FileLogManager(Path.Combine(Folder, "Log.txt")));
 
-            // The maps of App.ConfigurationMapper (007) that synchronization and the init-data read use.
+            // The maps of App.ConfigurationMapper (Obmevan.SmartSuite) that synchronization and the init-data read use.
             Mapper.Reset();
             Mapper.Initialize(cfg =>
             {
