@@ -398,10 +398,10 @@ namespace Obmevan.SMA.Database
                 {
                     // FirstOrDefault returns null for an unknown barcode, and callers then get a
                     // null result; other exceptions are logged and rethrown.
-                    var quarantineproduct = _conn.Value.Table<QuarantineContainer>().FirstOrDefault(t => t.Barcode == barcode);
-                    if (quarantineproduct == null)
+                    var quarantineContainer = _conn.Value.Table<QuarantineContainer>().FirstOrDefault(t => t.Barcode == barcode);
+                    if (quarantineContainer == null)
                         return null;
-                    var productId = quarantineproduct.ProductId;
+                    var productId = quarantineContainer.ProductId;
                     return _conn.Value.Table<QuarantineProduct>().FirstOrDefault(t => t.ProductId == productId);
                 }
                 catch (Exception ex)
@@ -420,10 +420,10 @@ namespace Obmevan.SMA.Database
                 {
                     // As with the quarantine lookup, a barcode with no Container row returns
                     // null. A known barcode whose product row is missing also returns null.
-                    var product = _conn.Value.Table<Container>().FirstOrDefault(t => t.Barcode == barcode);
-                    if (product == null)
+                    var container = _conn.Value.Table<Container>().FirstOrDefault(t => t.Barcode == barcode);
+                    if (container == null)
                         return null;
-                    var productId = product.ProductId;
+                    var productId = container.ProductId;
                     return _conn.Value.Table<Product>().FirstOrDefault(t => t.ProductId == productId);
                 }
                 catch (Exception ex)

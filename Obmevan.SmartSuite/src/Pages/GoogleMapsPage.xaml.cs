@@ -203,18 +203,18 @@ namespace Obmevan.SmartSuite.Pages
                 // picked.
                 if (addressesList.Count > 4) _bindedModel.ShowLoadingForGoogleMaps();
 
-                var deltaLastTimeLatitude = Math.Abs(latitude - addressesList[0].Latitude);
-                var deltaLastTimeLongitude = Math.Pow(longitude - addressesList[0].Longitude, 2) + Math.Pow(deltaLastTimeLatitude, 2);
+                var closestDeltaLatitude = Math.Abs(latitude - addressesList[0].Latitude);
+                var closestDistance = Math.Pow(longitude - addressesList[0].Longitude, 2) + Math.Pow(closestDeltaLatitude, 2);
                 var cordIndex = 0;
 
                 for (var i = 1; i < addressesList.Count; i++)
                 {
-                    var deltaLongitude = Math.Abs(latitude - addressesList[i].Latitude);
-                    var deltaLatitude = Math.Pow(longitude - addressesList[i].Longitude, 2) + Math.Pow(deltaLongitude, 2);
+                    var deltaLatitude = Math.Abs(latitude - addressesList[i].Latitude);
+                    var distance = Math.Pow(longitude - addressesList[i].Longitude, 2) + Math.Pow(deltaLatitude, 2);
 
-                    if (deltaLatitude < deltaLastTimeLongitude)
+                    if (distance < closestDistance)
                     {
-                        deltaLastTimeLongitude = deltaLatitude;
+                        closestDistance = distance;
                         cordIndex = i;
                     }
                 }
