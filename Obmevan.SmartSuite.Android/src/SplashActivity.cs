@@ -20,7 +20,7 @@ namespace Obmevan.SmartSuite.Android
     {
         static readonly string TAG = "X:" + typeof(SplashActivity).Name;
 
-        bool startupBegun;
+        bool _startupBegun;
 
         /// <summary>
         /// This overload takes a PersistableBundle and only runs for activities with a persistable
@@ -37,12 +37,12 @@ namespace Obmevan.SmartSuite.Android
         protected override async void OnResume()
         {
             base.OnResume();
-            if (startupBegun)
+            if (_startupBegun)
                 return;
-            startupBegun = true;
+            _startupBegun = true;
             var result = await CheckStoragePermission();
             if (!result)
-                startupBegun = false;
+                _startupBegun = false;
             // CheckStoragePermission returns false only when the request throws. A denied request
             // still returns true, so startup continues.
             if (result)
