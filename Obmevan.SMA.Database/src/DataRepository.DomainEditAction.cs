@@ -221,21 +221,12 @@ namespace Obmevan.SMA.Database
                                     // first merge.
                                     if (qualreadyExistingContainers.Count() > 0 || alreadyExistingContainers.Count() > 0)
                                     {
-                                        var duplicateQContainers = qualreadyExistingContainers.ToList();
-                                        var duplicateContainers = alreadyExistingContainers.ToList();
                                         _conn.Value.Table<Product>()
                                             .Delete(x => x.ProductId == product.ProductId);
                                         _conn.Value.Table<Product>()
                                             .Delete(x => x.ProductId == modifiedProduct.ProductId);
-                                        duplicateQContainers.ForEach(c => _conn.Value.Delete(c));
-                                        duplicateContainers.ForEach(c => _conn.Value.Delete(c));
-                                        qContainers.ForEach(c => _conn.Value.Delete(c));
-                                        containers.ForEach(c => _conn.Value.Delete(c));
-                                        editTempProduct.FolderId = product.FolderId;
-                                        _conn.Value.Insert(editTempProduct);
-                                        lastRowId = this.GetLastRowId();
-                                        editTempContainer.ProductId = lastRowId;
-                                        _conn.Value.Insert(editTempContainer);
+                                        InsertEditInPlaceOfMergedProducts(qualreadyExistingContainers.Concat<object>(alreadyExistingContainers)
+                                            .Concat(qContainers).Concat(containers), editTempProduct, editTempContainer, product.FolderId);
                                         skipFirstStep = false;
                                         break;
                                     }
@@ -413,21 +404,12 @@ namespace Obmevan.SMA.Database
                                     // place.
                                     if (qualreadyExistingContainers.Count() > 0 || alreadyExistingContainers.Count() > 0)
                                     {
-                                        var duplicateQContainers = qualreadyExistingContainers.ToList();
-                                        var duplicateContainers = alreadyExistingContainers.ToList();
                                         _conn.Value.Table<QuarantineProduct>()
                                             .Delete(x => x.ProductId == product.ProductId);
                                         _conn.Value.Table<QuarantineProduct>()
                                             .Delete(x => x.ProductId == modifiedProduct.ProductId);
-                                        duplicateQContainers.ForEach(c => _conn.Value.Delete(c));
-                                        duplicateContainers.ForEach(c => _conn.Value.Delete(c));
-                                        qContainers.ForEach(c => _conn.Value.Delete(c));
-                                        containers.ForEach(c => _conn.Value.Delete(c));
-                                        editTempProduct.FolderId = product.FolderId;
-                                        _conn.Value.Insert(editTempProduct);
-                                        lastRowId = GetLastRowId();
-                                        editTempContainer.ProductId = lastRowId;
-                                        _conn.Value.Insert(editTempContainer);
+                                        InsertEditInPlaceOfMergedProducts(qualreadyExistingContainers.Concat<object>(alreadyExistingContainers)
+                                            .Concat(qContainers).Concat(containers), editTempProduct, editTempContainer, product.FolderId);
                                         skipFirstStep = false;
                                         break;
                                     }
@@ -527,5 +509,24 @@ namespace Obmevan.SMA.Database
 
 
         #endregion
+
+        /// <summary>
+        /// Deletes the matched containers of a product and the duplicate it is merged with, then
+        /// inserts the edited product into the folder with the edited container under it.
+        /// </summary>
+        private void InsertEditInPlaceOfMergedProducts(IEnumerable<object> matchedContainers, TempProduct editTempProduct,
+            TempContainer editTempContainer, int folderId)
+        {
+            // The container queries are read in full before the first delete runs.
+            foreach (var container in matchedContainers.ToList())
+            {
+                _conn.Value.Delete(container);
+            }
+
+            editTempProduct.FolderId = folderId;
+            _conn.Value.Insert(editTempProduct);
+            editTempContainer.ProductId = GetLastRowId();
+            _conn.Value.Insert(editTempContainer);
+        }
     }
 }
