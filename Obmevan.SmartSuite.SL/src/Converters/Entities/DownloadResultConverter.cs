@@ -31,8 +31,7 @@ namespace Obmevan.SmartSuite.SL.Converters.Entities
                     downloadResult.Info = JsonConvert.DeserializeObject<DownloadResultInfo>(stringData);
 
                     string latestVersion = await CrossLatestVersion.Current.GetLatestVersionNumber();
-                    string[] versionParts = (latestVersion ?? "0.0").Split('.');
-                    double version = Convert.ToDouble(versionParts.Length > 1 ? versionParts[0] + "." + versionParts[1] : versionParts[0], CultureInfo.InvariantCulture);
+                    double version = Convert.ToDouble(DownloadResultStreamConverter.MajorMinor(latestVersion ?? "0.0"), CultureInfo.InvariantCulture);
                     // The helper's result is scaled by 100 and rounded to an int, for example 1.25
                     // becomes 125.
                     int appComputability = Convert.ToInt32(BELROREN.Common.Utils.VersionHelper.GetActualAppComputability(version.ToString(CultureInfo.InvariantCulture)) * 100);

@@ -50,7 +50,10 @@ namespace Obmevan.SmartSuite.SL.Converters.Entities
             return downloadResult;
         }
 
-        private static string MajorMinor(string versionText)
+        /// <summary>
+        /// Keeps the major and minor parts of a version such as "1.2.3", so it reads as a number.
+        /// </summary>
+        internal static string MajorMinor(string versionText)
         {
             var parts = versionText.Split('.');
             return parts.Length > 2 ? parts[0] + "." + parts[1] : versionText;
