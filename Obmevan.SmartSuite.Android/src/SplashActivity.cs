@@ -41,8 +41,8 @@ namespace Obmevan.SmartSuite.Android
                 return;
             _startupBegun = true;
             var result = await CheckStoragePermission();
-            if (!result)
-                _startupBegun = false;
+            // A failed request lets the next resume try again.
+            _startupBegun = result;
             // CheckStoragePermission returns false only when the request throws. A denied request
             // still returns true, so startup continues.
             if (result)

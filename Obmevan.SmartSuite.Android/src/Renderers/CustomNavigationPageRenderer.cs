@@ -114,13 +114,9 @@ namespace Obmevan.SmartSuite.Android.Renderers
                     rootPage.CustomBackButtonAction.Invoke();
                     return;
                 }
+            }
 
-                navigationPage?.PopAsync();
-            }
-            else
-            {
-                navigationPage?.PopAsync();
-            }
+            navigationPage?.PopAsync();
         }
     }
 }
