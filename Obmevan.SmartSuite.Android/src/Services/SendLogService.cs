@@ -18,7 +18,6 @@ namespace Obmevan.SmartSuite.Android.Services
         private const string SmtpHost = "smtp.emailsrvr.com";
         private const int SmtpPort = 587;
 
-        private const string EmailFromPassword = "<smtp-password>";
         private const string EmailFromAddress = "noreply@mailer.example";
         private const string LogFileName = "Log.txt";
 
@@ -73,11 +72,11 @@ namespace Obmevan.SmartSuite.Android.Services
             {
                 using (var client = new SmtpClient())
                 {
-                    // Host, port and TLS mode are settings; the host defaults to this machine.
+                    // Host, port, TLS mode and the account's password are settings; the host defaults to this machine.
                     var settings = CrossSettings.Current;
                     await client.ConnectAsync(settings.GetValueOrDefault(nameof(SmtpHost), "127.0.0.1"), settings.GetValueOrDefault(nameof(SmtpPort), SmtpPort),
                         Enum.Parse<SecureSocketOptions>(settings.GetValueOrDefault("SmtpSecureSocketOptions", nameof(SecureSocketOptions.StartTls))));
-                    await client.AuthenticateAsync(EmailFromAddress, EmailFromPassword);
+                    await client.AuthenticateAsync(EmailFromAddress, settings.GetValueOrDefault("SmtpPassword", string.Empty));
                     await client.SendAsync(message).ConfigureAwait(false);
                     
                     await client.DisconnectAsync(true);
