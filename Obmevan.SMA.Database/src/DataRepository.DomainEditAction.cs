@@ -73,7 +73,7 @@ namespace Obmevan.SMA.Database
                     {
 
                         tempContainers = _conn.Value.Table<TempContainer>()
-                            .Where(t => t.Barcode == editTempContainer.Barcode).ToList();
+                            .Where(t => t.Barcode == initialBarcode).ToList();
                     }
 
 
@@ -154,7 +154,7 @@ namespace Obmevan.SMA.Database
                         else
                         {
                             qContainers = _conn.Value.Table<QuarantineContainer>()
-                                .Where(t => t.Barcode == editTempContainer.Barcode).ToList();
+                                .Where(t => t.Barcode == initialBarcode).ToList();
                         }
                     }
                     else
@@ -169,7 +169,7 @@ namespace Obmevan.SMA.Database
                         else
                         {
                             containers = _conn.Value.Table<Container>()
-                                .Where(t => t.Barcode == editTempContainer.Barcode).ToList();
+                                .Where(t => t.Barcode == initialBarcode).ToList();
                         }
 
 
@@ -349,7 +349,7 @@ namespace Obmevan.SMA.Database
                         else
                         {
                             containers = _conn.Value.Table<Container>()
-                                .Where(t => t.Barcode == editTempContainer.Barcode).ToList();
+                                .Where(t => t.Barcode == initialBarcode).ToList();
                         }
                     }
                     else
@@ -363,7 +363,7 @@ namespace Obmevan.SMA.Database
                         else
                         {
                             qContainers = _conn.Value.Table<QuarantineContainer>()
-                                .Where(t => t.Barcode == editTempContainer.Barcode).ToList();
+                                .Where(t => t.Barcode == initialBarcode).ToList();
                         }
                     }
 

@@ -574,8 +574,8 @@ namespace Obmevan.SMA.Database
 
         /// <summary>
         /// The first transaction only looks up containers and discards the results, so it changes
-        /// no data. The deletion that follows matches on barcode alone in all three container
-        /// tables, whatever the folder and isReg values are.
+        /// no data. The deletion that follows matches on barcode in all three container tables,
+        /// and with non-unique barcodes on the folder too, whatever the isReg value is.
         /// </summary>
         public void RemoveContainersByBarcodesNonUniq(List<string> barcodes, int folderId, bool isReg)
         {
@@ -600,11 +600,11 @@ namespace Obmevan.SMA.Database
                     barcodes.ForEach(barcode =>
                     {
                         _conn.Value.Table<Container>()
-                            .Delete(x => x.Barcode == barcode);
+                            .Delete(x => x.Barcode == barcode && (ApplicationSettings.UseUniqueBarcodes || x.FolderId == folderId));
                         _conn.Value.Table<QuarantineContainer>()
-                            .Delete(x => x.Barcode == barcode);
+                            .Delete(x => x.Barcode == barcode && (ApplicationSettings.UseUniqueBarcodes || x.FolderId == folderId));
                         _conn.Value.Table<TempContainer>()
-                            .Delete(x => x.Barcode == barcode);
+                            .Delete(x => x.Barcode == barcode && (ApplicationSettings.UseUniqueBarcodes || x.FolderId == folderId));
                     });
                 });
             }    

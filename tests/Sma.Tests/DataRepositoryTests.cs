@@ -7,6 +7,7 @@ using Obmevan.SMA.Database.Schema.Quarantine;
 using Obmevan.SMA.Database.Schema.Radioactivity;
 using Obmevan.SMA.Database.Schema.Temp;
 using Obmevan.SMA.Database.Schema.Ugd;
+using Obmevan.SMA.Entities.Source.SearchProducts.CatNumber;
 using Xunit;
 
 namespace Sma.Tests
@@ -83,6 +84,44 @@ namespace Sma.Tests
             }, false);
 
             Assert.Equal(expected, _repository.IsOtherContainersWithTheSameProductExist(42, 1, false).OrderBy(x => x));
+        }
+
+        [Fact]
+        public void AutocompleteResponseWithNoState_ConvertsToEveryProductTableAsToTheTempOne()
+        {
+            var response = new CatNumberAutoCompleteResponce { CatalogueName = "Acid", AggregateState = " " };
+
+            Assert.Equal(new[] { 0, 0, 0 }, new[] { new TempProduct().ConvertAutocompleteResponseToProduct(response).AggregateState,
+                new Product().ConvertAutocompleteResponseToProduct(response).AggregateState, new QuarantineProduct().ConvertAutocompleteResponseToProduct(response).AggregateState });
+        }
+
+        [Fact]
+        public void RemovalOfNonUniqueBarcodesInAFolder_KeepsTheSameBarcodeInOtherFolders()
+        {
+            ApplicationSettings.UseUniqueBarcodes = false;
+            _repository.SaveServerProductsWithContainers(new Dictionary<Product, List<Container>>
+            {
+                [NewProduct(42, 1, "Acid")] = new List<Container> { NewContainer(1, "A", 1) },
+                [NewProduct(42, 2, "Acid")] = new List<Container> { NewContainer(2, "A", 2) }
+            }, false);
+
+            _repository.RemoveContainersByBarcodesNonUniq(new List<string> { "A" }, 1, true);
+
+            Assert.Equal(2, _repository.GetContainerByBarcode("A").FolderId);
+            Assert.Null(_repository.GetContainerByBarcodeAndFolderId("A", 1));
+        }
+
+        [Fact]
+        public void DomainEditWithUniqueBarcodes_FindsTheContainerByItsBarcodeBeforeTheEdit()
+        {
+            ApplicationSettings.UseUniqueBarcodes = true;
+            _repository.SaveServerProductsWithContainers(new Dictionary<Product, List<Container>> { [NewProduct(42, 1, "Acid")] = new List<Container> { NewContainer(1, "A", 1) } }, false);
+
+            _repository.EditProductAndContainerOnDomain(42, new TempProduct { ProductIdFromServer = 42, FolderId = 1, CatalogueName = "Acid 2" },
+                new TempContainer { ContainerId = 1, Barcode = "B", FolderId = 1, GenerationRule = "Default" }, initialBarcode: "A");
+
+            Assert.Null(_repository.GetContainerByBarcode("A"));
+            Assert.Equal("Acid 2", _repository.GetTempProductByProductId(_repository.GetTempContainerByBarcode("B").ProductId).CatalogueName);
         }
 
         [Fact]

@@ -34,6 +34,10 @@ namespace Sma.Tests
             var draft = items.Single(x => x.Barcode == "999999");
             Assert.Equal((false, "Not specified", 2, false), (draft.IsServerContainer, draft.CatalogName, draft.Quantity, draft.IsThisItemCanBeSynched));
             Assert.Contains("999999", await multiScan.GatherDataAboutAllBarcodesOnDomain());
+
+            // A second scan of a known container counts it again in its stored copy.
+            (items, _) = await multiScan.CreateMultipleInventoryItemsAfterScan(new Dictionary<string, int> { ["100001"] = 1 }, InChemistryLab(), items);
+            Assert.Equal(items.Single(x => x.Barcode == "100001").Quantity, Storage.GetTempProductById(Storage.GetTempContainerByBarcode("100001").ProductId).Quantity);
         }
 
         [Fact]

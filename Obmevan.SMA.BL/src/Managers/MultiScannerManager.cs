@@ -221,7 +221,8 @@ namespace Obmevan.SMA.BL.Managers
                             false,
                             false,
                             searchResult.ScannedBarcode,
-                            inventoryItem.IsThisItemCanBeSynched);
+                            inventoryItem.IsThisItemCanBeSynched,
+                            tempProductAndContainer.Item2.Barcode);
                     }
                     else if (!ApplicationSettings.UseUniqueBarcodes)
                     {

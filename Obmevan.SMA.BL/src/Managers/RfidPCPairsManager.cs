@@ -191,7 +191,7 @@ namespace Obmevan.SMA.BL.Managers
                         _containerWizardManager.EditContainer(productAndContainer.Item1, productAndContainer.Item2, null,
                             null, productAndContainer.Item1.IsRedactServerProduct, actualInventoryItemInfo,
                             actualInfo.FolderId, false, false, searchResult.ScannedBarcode,
-                            inventoryItem.IsThisItemCanBeSynched, "");
+                            inventoryItem.IsThisItemCanBeSynched, productAndContainer.Item2.Barcode);
                     }
                 }
             }

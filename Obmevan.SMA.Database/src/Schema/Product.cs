@@ -20,14 +20,14 @@ namespace Obmevan.SMA.Database.Schema
 
         /// <summary>
         /// This is an instance method, but it builds a new Product and never reads or changes this.
-        /// int.Parse throws if AggregateState is null or not a number. The enum fields are stored
-        /// as their integer values.
+        /// As in the temp version, a blank AggregateState becomes 0 and any other value is parsed by
+        /// PhysicalState name or number. The enum fields are stored as their integer values.
         /// </summary>
         public Product ConvertAutocompleteResponseToProduct(CatNumberAutoCompleteResponce response)
         {
             return new Product()
             {
-                AggregateState = int.Parse(response.AggregateState),
+                AggregateState = string.IsNullOrWhiteSpace(response.AggregateState) ? 0 : (int)Enum.Parse(typeof(PhysicalState), response.AggregateState),
                 CatalogueName = response.CatalogueName,
                 CatalogueNumber = response.CatalogueNumber,
                 ContainerType = response.ContainerType,

@@ -1,4 +1,5 @@
 using Obmevan.SMA.Database.Schema.Bases;
+using Obmevan.SMA.Entities.Source.Enums;
 using Obmevan.SMA.Entities.Source.SearchProducts.CatNumber;
 using SQLite;
 using System;
@@ -16,15 +17,14 @@ namespace Obmevan.SMA.Database.Schema.Quarantine
         public int? LinkedDocumentId { get; set; }
 
         /// <summary>
-        /// This returns a new object and ignores this. int.Parse throws on a null or non-numeric
-        /// AggregateState. Unlike the temp version, it keeps the response's ProductId and
-        /// VendorName.
+        /// This returns a new object and ignores this. AggregateState is read as in the temp
+        /// version. Unlike the temp version, it keeps the response's ProductId and VendorName.
         /// </summary>
         public QuarantineProduct ConvertAutocompleteResponseToProduct(CatNumberAutoCompleteResponce response)
         {
             return new QuarantineProduct()
             {
-                AggregateState = int.Parse(response.AggregateState),
+                AggregateState = string.IsNullOrWhiteSpace(response.AggregateState) ? 0 : (int)Enum.Parse(typeof(PhysicalState), response.AggregateState),
                 CatalogueName = response.CatalogueName,
                 CatalogueNumber = response.CatalogueNumber,
                 ContainerType = response.ContainerType,

@@ -178,7 +178,7 @@ namespace Obmevan.SMA.Database.Schema.Temp
         }
 
         /// <summary>
-        /// Unlike the Product and Quarantine versions, a blank AggregateState becomes 0. Any other
+        /// As in the Product and Quarantine versions, a blank AggregateState becomes 0. Any other
         /// value is parsed by PhysicalState name or number, and Enum.Parse throws on an unknown
         /// name. VendorName is taken from PreferredVendorName. Quantity always starts at 1.
         /// ProductId and ProductIdFromServer are null, so the product is treated as new.
