@@ -1,6 +1,7 @@
 using System;
 using System.Collections.Generic;
 using System.Linq;
+using System.Reflection;
 using System.Threading.Tasks;
 using Obmevan.SMA.BL.Managers.Geolocation;
 using Obmevan.SMA.BL.Managers.Reconciliation;
@@ -9,6 +10,9 @@ using Obmevan.SMA.Entities.Source.Enums.Reconciliation;
 using Obmevan.SMA.Entities.Source.Enums.Stocktake;
 using Obmevan.SMA.Entities.Source.Reconciliation;
 using Obmevan.SMA.Entities.Source.Stocktake;
+using Obmevan.SMA.Services;
+using Obmevan.SMA.Services.Enums;
+using Obmevan.SMA.Services.Responses;
 using Xunit;
 
 namespace Sma.Tests
@@ -48,6 +52,22 @@ namespace Sma.Tests
             }, statuses);
             var unexpected = _stocktake.ApplyStatusFilter(StocktakeContainerStatusEnum.Unexpected).Single();
             Assert.Equal((2, -33.87), (unexpected.FolderId, unexpected.Coordinate.Latitude));
+        }
+
+        [Fact]
+        public async Task Stocktake_IsNotStartedWhenTheServerFailsWithoutAMessage()
+        {
+            var stocktake = new StocktakeManager(DispatchProxy.Create<IServiceClient, FailingServer>(), Storage, new GeolocationManager());
+
+            Assert.NotNull(await stocktake.CreateStocktake(new StocktakeRequest { FolderId = 3 }));
+            Assert.Null(stocktake.StocktakeBook.StocktakeRequest);
+        }
+
+        /// <summary>The server's answer to the containers of a stocktake: a failure that carries no message.</summary>
+        public class FailingServer : DispatchProxy
+        {
+            protected override object Invoke(MethodInfo targetMethod, object[] args) =>
+                Task.FromResult(new GeneralResponse<List<StocktakeServerContainer>> { Status = GeneralResponseStatus.InternalServerError });
         }
 
         [Fact]

@@ -48,9 +48,8 @@ namespace Obmevan.SMA.BL.Managers.Stocktake
         {
             var containersTuple = await LoadContainersAsync(request);
 
-            // A failed load with no error message counts as success here, so the book is
-            // initialised with an empty list.
-            if (!string.IsNullOrEmpty(containersTuple.Item2))
+            // A failed load with no error message gives an empty message, which is still a failure.
+            if (containersTuple.Item2 != null)
             {
                 return containersTuple.Item2;
             }
@@ -205,7 +204,7 @@ namespace Obmevan.SMA.BL.Managers.Stocktake
 
             if (response.Status != Services.Enums.GeneralResponseStatus.Ok || response.Result == null)
             {
-                return new Tuple<List<StocktakeContainer>, string>(new List<StocktakeContainer>(), response.ErrorMessage);
+                return new Tuple<List<StocktakeContainer>, string>(new List<StocktakeContainer>(), response.ErrorMessage ?? string.Empty);
             }
 
             // Containers with no barcode are dropped because scanning matches by barcode, and the
