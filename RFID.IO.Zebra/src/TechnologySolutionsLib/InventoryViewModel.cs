@@ -87,11 +87,14 @@ namespace RFID.IO.Zebra.TechnologySolutionsLib
         }
 
         /// <summary>
-        /// Configuring is marked true around the await. The modified mark is cleared only after the
-        /// reader has been configured.
+        /// The view's power and RSSI choice go into the configuration first. Configuring is marked
+        /// true around the await. The modified mark is cleared only after the reader has been
+        /// configured.
         /// </summary>
         async void ExecuteUpdate()
         {
+            this.configuration.OutputPower = (int)this.OutputPower;
+            this.configuration.IsRssiRequested = this.IsRssiRequested;
             this.IsReaderConfiguring = true;
             await this.configurator.ConfigureAsync();
             this.IsReaderConfiguring = false;
@@ -113,7 +116,8 @@ namespace RFID.IO.Zebra.TechnologySolutionsLib
 
         /// <summary>
         /// Writes to the shared configuration, not to OutputPower. When both checks hold, the
-        /// second wins: minimum 10 and maximum 30 give 28.
+        /// second wins: minimum 10 and maximum 30 give 28. ExecuteUpdate then puts OutputPower in
+        /// its place, which the configurator keeps within 11..28.
         /// </summary>
         void CalibrateOutputPower()
         {
